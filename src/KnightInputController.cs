@@ -1,0 +1,5 @@
+/// <summary>
+/// Knight input uses the shared player input unchanged.
+/// </summary>
+public class KnightInputController : PlayerInputController {
+}

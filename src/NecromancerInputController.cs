@@ -1,0 +1,5 @@
+/// <summary>
+/// Necromancer input uses the shared player input unchanged.
+/// </summary>
+public class NecromancerInputController : PlayerInputController {
+}

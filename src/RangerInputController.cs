@@ -1,0 +1,5 @@
+/// <summary>
+/// Ranger input uses the shared player input unchanged.
+/// </summary>
+public class RangerInputController : PlayerInputController {
+}
