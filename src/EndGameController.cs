@@ -177,7 +177,7 @@ public class EndGameController : CustomMonoBehaviour
 			yield return StartCoroutine(LerpCoroutine((t) =>
 			{
 				currentFrame.color = Color.Lerp(transparentColor, opaqueColor, t);
-			}, breakLoopCondition: () => (currentAnimation != EndGameAnimation.Novel), operationDone: null, operationDuration: 1, lerpOperationType: LerpOperationType.Incremental, useRealTime: true));
+			}, interruptCondition: () => (currentAnimation != EndGameAnimation.Novel), completedAction: null, durationInSeconds: 1, operationType: LerpOperationType.Incremental, useRealTime: true));
 
 			// If we're supposed to skip, get out
 			if (currentAnimation != EndGameAnimation.Novel)
@@ -210,7 +210,7 @@ public class EndGameController : CustomMonoBehaviour
 		yield return StartCoroutine(LerpCoroutine((t) =>
 		{
 			lastFrame.color = Color.Lerp(opaqueColor, transparentColor, t);
-		}, breakLoopCondition: null, operationDone: null, operationDuration: 1, lerpOperationType: LerpOperationType.Incremental, useRealTime: true));
+		}, interruptCondition: null, completedAction: null, durationInSeconds: 1, operationType: LerpOperationType.Incremental, useRealTime: true));
 		
 		lastFrame.gameObject.SetActive(false);
 	}
@@ -236,7 +236,7 @@ public class EndGameController : CustomMonoBehaviour
 		yield return StartCoroutine(LerpCoroutine((t) =>
 		{
 			creditsText.transform.position = Vector3.Lerp(creditsStartPosition, creditsDestinationPosition, t);
-		}, breakLoopCondition: null, operationDone: null, operationDuration: 30, lerpOperationType: LerpOperationType.Incremental, useRealTime: true));
+		}, interruptCondition: null, completedAction: null, durationInSeconds: 30, operationType: LerpOperationType.Incremental, useRealTime: true));
 
 		// Reset credits to their starting position
 		creditsText.transform.position = creditsStartPosition;

@@ -262,7 +262,7 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
                                       () => {
                                           Destroy(this.gameObject);
                                       },
-                                      duration: .3f
+                                      durationInSeconds: .3f
                               )
                       );
 
@@ -353,7 +353,7 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
                                       
                                       GamePlayObserver.Instance.WriteDeadEnemyInfo(
                                           playableCharacter: playerInfo.playableCharacter, 
-                                          isWrathActive: playerInfo.AnimatorBase.IsSpecialPowerActive,
+                                          isSpecialPowerActive: playerInfo.AnimatorBase.IsSpecialPowerActive,
                                           enemyProperties: this.enemyProperties);
 
                                       var playerExpInfo = playerInfo.PlayerExpInfo;
@@ -371,7 +371,7 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
                                       SpawnCoins();
                                   }
                               },
-                              duration: .3f
+                              durationInSeconds: .3f
                       )
               );
     }

@@ -100,7 +100,7 @@ public class FadeBackgroundEffectController : CustomMonoBehaviour
 		yield return StartCoroutine(LerpCoroutine((t) =>
 		{
 			backgroundDisabler.color = Color.Lerp(startColor, endColor, t);
-		}, () => { if (operationCompleted != null) { operationCompleted(); } }, operationDuration: duration, useRealTime: false));
+		}, () => { if (operationCompleted != null) { operationCompleted(); } }, durationInSeconds: duration, useRealTime: false));
 	}
 	#endregion
 }

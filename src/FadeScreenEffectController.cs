@@ -129,7 +129,7 @@ public class FadeScreenEffectController : CustomMonoBehaviour
 		yield return StartCoroutine(LerpCoroutine((t) =>
 		{
 			fadeEffectImage.color = Color.Lerp(startColor, endColor, t);
-		}, () => { if (operationCompleted != null) { operationCompleted(); } }, operationDuration: duration, useRealTime: useRealTime));
+		}, () => { if (operationCompleted != null) { operationCompleted(); } }, durationInSeconds: duration, useRealTime: useRealTime));
 	}
 	#endregion
 }

@@ -149,7 +149,7 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
         switch (tutorialInventorySlot.InventoryIndex)
         {
             case 0:
-                tutorialInventorySlot.InventoryItem = InventoryManager.Instance.weaponList.Find(x => x.weaponType == WeaponItemType.Dagger && x.weaponElement == Element.None).Copy();
+                tutorialInventorySlot.InventoryItem = InventoryManager.Instance.weaponList.Find(x => x.weaponType == WeaponItemType.Sword && x.weaponElement == Element.None).Copy();
                 break;
 
             case 1:

@@ -120,7 +120,7 @@ public class GiantDemonController : CustomMonoBehaviour
         // Lock In Game Menu
         ScreenGaugesController.Instance.InGameMenuLocked = true;
 
-        SceneEffectManager.Instance.Stop(sceneEffectsShouldBeKept: true);
+        SceneEffectManager.Instance.Stop(startTheRainInstantlyOnNextPlay: true);
         TouchItemStateController.Instance.ResetToDefaults();
         TouchItemStateController.Instance.gameObject.SetActive(false);
 
@@ -265,7 +265,7 @@ public class GiantDemonController : CustomMonoBehaviour
             this.spriteRendererHandToUse.enabled = false;
 
             this.isFollowing = false;
-        }, waitTimeOnFalling: 2f, shouldAddCoinResult: false));
+        }, delay: 2f));
     }
 
     /// <summary>

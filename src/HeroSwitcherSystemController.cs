@@ -308,7 +308,7 @@ public class HeroSwitcherSystemController : CustomMonoBehaviour
 		{
 			SetCharactersRotations(Mathf.LerpAngle(currentAngle, targetAngle, t));
 
-		}, operationDuration:switchDuration, useRealTime: true));
+		}, durationInSeconds:switchDuration, useRealTime: true));
 
 		isSwitching = false;
 	}

@@ -63,7 +63,7 @@ public class PromptDialogController : CustomMonoBehaviour
             this.informationButtonText.text = informationButtonText;
         }
 
-        if (dialogType == DialogType.YesNo)
+        if (dialogType == DialogType.Question)
         {
             positiveButton.interactable = true;
             positiveButton.visible = true;

@@ -354,8 +354,6 @@ public static class SaveManager
 
             BackupSaveData(path, backupPath, "game");
 
-            // ES2Writer.Create on an existing path rewrites the whole file, so character tags
-            // written by SaveCharacter are dropped unless they appear here.
             using (ES2Writer writer = ES2Writer.Create(path))
             {
                 writer.Write(GameManager.Instance.Version.ToString(), VERSION_TAG);

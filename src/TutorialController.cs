@@ -135,7 +135,7 @@ public class TutorialController : CustomMonoBehaviour {
                 EnemySpawnManager.Instance.ReaperSpawned += OnReaperSpawned;
                 ScreenGaugesController.Instance.pauseButton.GetComponent<TouchButton>().ButtonDownEvent += OnPauseButtonDown;
                 continueButton.ButtonDownEvent += OnContinueButton;
-            }), false);
+            }, false));
         }
     }
 
@@ -719,7 +719,7 @@ public class TutorialController : CustomMonoBehaviour {
     /// true, then runs actionAfterClick. clickButton may be null, and then only the OK button or a
     /// slot callback can end the wait.
     /// </summary>
-    private IEnumerator WaitForClick(Action clickButton, Action actionBeforeClick, Action actionAfterClick) {
+    private IEnumerator WaitForClick(Action clickButton, Action actionBeforeClick, Action actionAfterClick = null) {
         if(actionBeforeClick != null) {
             actionBeforeClick();
         }
