@@ -45,6 +45,14 @@ public static partial class GameBuilder
         return Obj(name, parent, active).AddComponent<T>();
     }
 
+    /// <summary>A panel that the scene keeps inactive until it is switched on.</summary>
+    static GameObject Panel<T>(string name, Transform parent) where T : Component
+    {
+        var panel = Obj(name, parent, false);
+        Filled<T>(panel);
+        return panel;
+    }
+
     static GameObject Prefab(string name)
     {
         return Engine.NewPrefab(name);

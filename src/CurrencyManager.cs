@@ -46,9 +46,7 @@ public class CurrencyManager : CustomMonoBehaviour
 
     public void AddCoin(int amount = 1)
     {
-        // coins + amount overflows before the compare, so the test is always true; the else branch
-        // never runs.
-        if (this.coins + amount <= int.MaxValue)
+        if (amount <= int.MaxValue - this.coins)
         {
             this.coins += amount;
         }
