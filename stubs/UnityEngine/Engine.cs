@@ -129,6 +129,7 @@ namespace UnityEngine
             Input.ResetInputAxes();
             SceneManager.sceneLoaded = null;
             Application.ResetLog();
+            Canvas.Reset();
             Resetting?.Invoke();
         }
 

@@ -22,6 +22,7 @@ namespace UnityEngine
             keys.Clear();
             mouseButtons.Clear();
             touchCount = 0;
+            Rewired.ReInput.touch.touchCount = 0;
         }
 
         // The host's side of the device.

@@ -83,5 +83,10 @@ namespace UnityEngine
         {
             willRenderCanvases?.Invoke();
         }
+
+        internal static void Reset()
+        {
+            willRenderCanvases = null;
+        }
     }
 }
