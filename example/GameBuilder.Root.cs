@@ -42,7 +42,12 @@ public static partial class GameBuilder
         Filled<SoundTrackManager>(Obj("SoundTrackManager", managers), s => s.audioSourceContainer = music);
         Filled<SceneEffectManager>(Obj("SceneEffectManager", managers));
         Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers));
-        Filled<AdManager>(Obj("AdManager", managers));
+        Filled<AdManager>(Obj("AdManager", managers), a =>
+        {
+            a.androidUnitIdInterstitial = "ca-app-pub-3940256099942544/1033173712";
+            a.androidUnitIdRewardVideo = "ca-app-pub-3940256099942544/5224354917";
+            a.testMode = true;
+        });
         Filled<CoroutineManager>(Obj("CoroutineManager", managers));
 
         BuildCanvas(root.transform);
@@ -66,6 +71,7 @@ public static partial class GameBuilder
         screen.scorePanel = ScorePanel(gauges.transform);
         screen.market = MarketPanel(gauges.transform);
         screen.touchController = TouchControllerPanel(gauges.transform);
+        DebugButtons(screen.touchController);
         screen.pauseButton = Obj("PauseButton", gauges.transform, false);
         Fill(screen, gauges);
 

@@ -255,6 +255,7 @@ public class GameManager : CustomMonoBehaviour
             DontDestroyOnLoad(gameObject);
 
             SceneManager.sceneLoaded += OnSceneLoaded;
+            Application.logMessageReceived += LogMessageReceived;
 
             InitializeObjectPoolManager();
 

@@ -134,6 +134,14 @@ public class Logger : CustomMonoBehaviour
 
     static void Log(object title, object message, LogType logType, Object context)
     {
+        var text = title + ": " + message;
+        switch (logType)
+        {
+            case LogType.Warning: Debug.LogWarning(text, context); break;
+            case LogType.Error: Debug.LogError(text, context); break;
+            case LogType.Exception: Debug.LogException(new System.Exception(text), context); break;
+            default: Debug.Log(text, context); break;
+        }
     }
 
     #endregion
