@@ -44,8 +44,8 @@ public static partial class GameBuilder
         Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers));
         Filled<AdManager>(Obj("AdManager", managers), a =>
         {
-            a.androidUnitIdInterstitial = "ca-app-pub-3940256099942544/1033173712";
-            a.androidUnitIdRewardVideo = "ca-app-pub-3940256099942544/5224354917";
+            a.androidUnitIdInterstitial = "test-interstitial";
+            a.androidUnitIdRewardVideo = "test-rewarded-video";
             a.testMode = true;
         });
         Filled<CoroutineManager>(Obj("CoroutineManager", managers));
