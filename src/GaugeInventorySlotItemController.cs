@@ -138,7 +138,7 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
     }
 
     /// <summary>
-    /// Slot index 0 gets a plain dagger, 1 a plain axe and 2 an invulnerability orb. Any other
+    /// Slot index 0 gets a plain sword, 1 a plain axe and 2 an invulnerability orb. Any other
     /// index leaves InventoryItem unset, so the quantity line below would be reached with no item.
     /// </summary>
     private void PrepareTutorialSlot()
