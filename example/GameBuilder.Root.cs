@@ -34,13 +34,8 @@ public static partial class GameBuilder
         Filled<CurrencyManager>(Obj("CurrencyManager", managers));
         Filled<InventoryManager>(Obj("InventoryManager", managers), im => { im.weaponList = WeaponPriceTable(); im.itemList = ItemPriceTable(); });
         Filled<GamePlayObserver>(Obj("GamePlayObserver", managers));
-        var fx = Obj("SoundFxManager", managers);
-        Filled<SoundFxManager>(fx, s => s.audioSource = fx.AddComponent<AudioSource>());
-        var music = Obj("SoundTrackSources", managers);
-        music.AddComponent<AudioSource>().loop = true;
-        music.AddComponent<AudioSource>().loop = true;
-        Filled<SoundTrackManager>(Obj("SoundTrackManager", managers), s => s.audioSourceContainer = music);
-        Filled<SceneEffectManager>(Obj("SceneEffectManager", managers));
+        SoundManagers(managers);
+        SceneEffects(managers);
         Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers));
         Filled<AdManager>(Obj("AdManager", managers));
         Filled<CoroutineManager>(Obj("CoroutineManager", managers));
@@ -70,34 +65,9 @@ public static partial class GameBuilder
         Fill(screen, gauges);
 
         PromptDialog(canvas);
-        var alert = Obj("OnScreenAlert", canvas);
-        alert.AddComponent<Image>();
-        Add<Text>("AlertText", alert.transform);
-        Filled<OnScreenAlertController>(alert);
-        var message = Obj("OnScreenMessage", canvas);
-        message.AddComponent<TextMeshProUGUI>();
-        Filled<OnScreenMessageController>(message);
-        var fade = Obj("FadeScreen", canvas);
-        Add<Image>("FadeImage", fade.transform, false);
-        Filled<FadeScreenEffectController>(fade);
-        var background = Obj("FadeBackground", canvas);
-        background.AddComponent<Image>().enabled = false;
-        Filled<FadeBackgroundEffectController>(background);
-        var save = Obj("SaveIndicator", canvas);
-        save.AddComponent<Image>();
-        Filled<SaveIndicatorController>(save);
-        var gameOver = Obj("GameOverText", canvas);
-        var gameOverText = Add<TextMeshProUGUI>("GameOver", gameOver.transform);
-        gameOverText.text = "GAME OVER";
-        Filled<GameOverTextController>(gameOver, g => g.content = gameOverText.gameObject);
+        Overlays(canvas);
         EndGamePanel(canvas);
         TutorialPanel(canvas);
-        var thunder = Obj("ThunderEffect", canvas);
-        thunder.AddComponent<RawImage>();
-        Filled<ThunderEffectController>(thunder);
-        var thrower = Obj("TextThrower", canvas);
-        Filled<TextThrower>(thrower, t => t.throwableText = TextPrefab("ThrowableText"));
-        Filled<FpsDisplayController>(Obj("FpsDisplay", canvas));
     }
 
     static GameObject TextPrefab(string name)
