@@ -43,16 +43,15 @@ public static partial class GameBuilder
     static GameObject InGameMenuPanel(Transform parent)
     {
         var panel = Obj("InGameMenu", parent, false);
-        panel.tag = GameManager.IN_GAME_MENU_TAG;
         var menu = panel.AddComponent<MenuController>();
-        panel.AddComponent<InGameMenuController>();
+        var inGame = panel.AddComponent<InGameMenuController>();
         menu.normalItemColor = Color.white;
         menu.focusedItemColor = Color.red;
         menu.itemList = new[]
         {
-            MenuItem(panel.transform, "Continue", menu.ContinueGame),
-            MenuItem(panel.transform, "Options", menu.GotoOptions),
-            MenuItem(panel.transform, "Main Menu", panel.GetComponent<InGameMenuController>().OnMainMenuButtonPressed),
+            MenuItem(panel.transform, "Continue", inGame.OnContinueButtonPressed),
+            MenuItem(panel.transform, "Options", inGame.OnOptionsButtonPressed),
+            MenuItem(panel.transform, "Main Menu", inGame.OnMainMenuButtonPressed),
         };
         return panel;
     }
@@ -74,5 +73,32 @@ public static partial class GameBuilder
     }
 
 
-    static GameObject OptionsPanel(Transform parent) { return Panel<OptionsController>("Options", parent); }
+    /// <summary>The volume sliders in percent, the tutorial switch (0 Off, 1 On) and the Back button.</summary>
+    static GameObject OptionsPanel(Transform parent)
+    {
+        var panel = Obj("Options", parent, false);
+        var options = Filled<OptionsController>(panel, o =>
+        {
+            o.masterVolumeSlider = VolumeSlider("MasterVolume", panel.transform, o.OnMasterVolumeChanged);
+            o.soundFxVolumeSlider = VolumeSlider("SfxVolume", panel.transform, o.OnSoundFxVolumeChanged);
+            o.musicVolumeSlider = VolumeSlider("MusicVolume", panel.transform, o.OnMusicVolumeChanged);
+            o.tutorialSlider = Add<Slider>("Tutorial", panel.transform);
+            o.tutorialSlider.wholeNumbers = true;
+            o.tutorialSlider.value = 1;
+            o.tutorialSlider.onValueChanged.AddListener(_ => o.OnTutorialSliderValueChanged());
+            o.tutorialSliderFillRect = Obj("TutorialFill", o.tutorialSlider.transform);
+            o.tutorialSliderValueText = Add<TextMeshProUGUI>("TutorialValue", o.tutorialSlider.transform);
+            o.tutorialSliderValueText.text = "On";
+        });
+        Button("BackButton", panel.transform, options.OnBackButtonPressed, "Back");
+        return panel;
+    }
+
+    static Slider VolumeSlider(string name, Transform parent, UnityEngine.Events.UnityAction changed)
+    {
+        var slider = Add<Slider>(name, parent);
+        slider.maxValue = 100;
+        slider.onValueChanged.AddListener(_ => changed());
+        return slider;
+    }
 }

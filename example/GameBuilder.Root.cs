@@ -55,9 +55,12 @@ public static partial class GameBuilder
     static void BuildCanvas(Transform root)
     {
         var canvas = Obj("Canvas", root).transform;
+        // Built first so that its Update comes before ScreenGaugesController's: UiCancel on the main menu quits.
+        var mainMenu = MainMenuPanel(canvas);
         var gauges = Obj("ScreenGauges", canvas);
         var screen = gauges.AddComponent<ScreenGaugesController>();
-        screen.mainMenu = MainMenuPanel(gauges.transform);
+        mainMenu.transform.SetParent(gauges.transform, false);
+        screen.mainMenu = mainMenu;
         screen.worldMap = WorldMapPanel(gauges.transform);
         screen.heroChooserMenu = HeroChooserPanel(gauges.transform);
         screen.inGameMenu = InGameMenuPanel(gauges.transform);
@@ -66,7 +69,8 @@ public static partial class GameBuilder
         screen.scorePanel = ScorePanel(gauges.transform);
         screen.market = MarketPanel(gauges.transform);
         screen.touchController = TouchControllerPanel(gauges.transform);
-        screen.pauseButton = Obj("PauseButton", gauges.transform, false);
+        screen.pauseButton = Button("PauseButton", gauges.transform, screen.ToggleMenu).gameObject;
+        screen.pauseButton.SetActive(false);
         Fill(screen, gauges);
 
         PromptDialog(canvas);
