@@ -193,18 +193,22 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends the message to the components that run when the phase begins; one switched
+        /// on during the phase gets it from the next frame on, one switched off no longer gets it.</summary>
         static void Broadcast(string message)
         {
+            var running = new List<Component>();
             foreach (var go in objects.ToArray())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go.components.ToArray())
-                {
-                    if (c.destroyed || !c.awoken) continue;
-                    if (c is Behaviour && !(c.enabledState && c.started)) continue;
-                    Call(c, message);
-                }
-            }
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components)
+                        if (Runs(c)) running.Add(c);
+            foreach (var c in running)
+                if (Runs(c)) Call(c, message);
+        }
+
+        static bool Runs(Component c)
+        {
+            return !c.destroyed && c.awoken && c.gameObject.activeInHierarchy && (!(c is Behaviour) || c.enabledState && c.started);
         }
 
         internal static object Call(Component c, string message, object arg = null, bool sendArg = false)
