@@ -192,18 +192,21 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Sends the message to the components live when it starts: as in Unity, one that is
+        /// enabled meanwhile gets it from the next pass on.</summary>
         static void Broadcast(string message)
         {
+            var live = new List<Component>();
             foreach (var go in objects.ToArray())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go.components.ToArray())
-                {
-                    if (c.destroyed || !c.awoken) continue;
-                    if (c is Behaviour && !(c.enabledState && c.started)) continue;
-                    Call(c, message);
-                }
-            }
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components) if (Live(c)) live.Add(c);
+            foreach (var c in live)
+                if (Live(c) && c.gameObject.activeInHierarchy) Call(c, message);
+        }
+
+        static bool Live(Component c)
+        {
+            return !c.destroyed && c.awoken && (!(c is Behaviour) || c.enabledState && c.started);
         }
 
         internal static object Call(Component c, string message, object arg = null, bool sendArg = false)
