@@ -373,7 +373,8 @@ namespace UnityEngine
             ActiveSceneName = sceneName;
             Time.timeSinceLevelLoad = 0;
             Build(build);
-            SceneManager.sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
+            try { SceneManager.sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single); }
+            catch (Exception e) { Report(e); }
         }
         #endregion
     }
