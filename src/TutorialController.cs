@@ -135,6 +135,7 @@ public class TutorialController : CustomMonoBehaviour {
                 EnemySpawnManager.Instance.ReaperSpawned += OnReaperSpawned;
                 ScreenGaugesController.Instance.pauseButton.GetComponent<TouchButton>().ButtonDownEvent += OnPauseButtonDown;
                 continueButton.ButtonDownEvent += OnContinueButton;
+                okButton.ButtonDownEvent += OnOkButtonClicked;
             }, false));
         }
     }
@@ -605,6 +606,7 @@ public class TutorialController : CustomMonoBehaviour {
         EnemySpawnManager.Instance.ReaperSpawned -= OnReaperSpawned;
         ScreenGaugesController.Instance.pauseButton.GetComponent<TouchButton>().ButtonDownEvent -= OnPauseButtonDown;
         continueButton.ButtonDownEvent -= OnContinueButton;
+        okButton.ButtonDownEvent -= OnOkButtonClicked;
 
         if(GameManager.Instance.PlayerInfo != null && GameManager.Instance.PlayerInfo.PlayerController) {
             GameManager.Instance.PlayerInfo.PlayerController.GaugeController.SetTutorialStatesForInventorySlots(false);
