@@ -13,6 +13,14 @@ public static partial class GameBuilder
     /// <summary>The first scene: the persistent root, and the loading screen beside it.</summary>
     static void BuildLoading()
     {
+        BuildRoot();
+        var loading = Obj("LoadingScreen");
+        Filled<LoadingScreenController>(loading, l => l.enemyPrefabList = new List<GameObject> { Prefab("Skeleton"), Prefab("Ghoul"), Prefab("Bat") });
+    }
+
+    static void BuildRoot()
+    {
+        PhysicsSettings();
         var root = Obj("GameController");
         root.tag = GameManager.GAME_CONTROLLER_TAG;
         var mixer = new AudioMixer();
@@ -30,7 +38,7 @@ public static partial class GameBuilder
         Add<ProCamera2D>("MainCamera", root.transform).tag = GameManager.MAIN_CAMERA_TAG;
 
         var managers = root.transform;
-        Filled<LevelManager>(Obj("LevelManager", managers), lm => lm.worldList = Worlds());
+        Filled<LevelManager>(Obj("LevelManager", managers), SetUpLevelManager);
         Filled<CurrencyManager>(Obj("CurrencyManager", managers));
         Filled<InventoryManager>(Obj("InventoryManager", managers), im => { im.weaponList = WeaponPriceTable(); im.itemList = ItemPriceTable(); });
         Filled<GamePlayObserver>(Obj("GamePlayObserver", managers));
@@ -41,14 +49,11 @@ public static partial class GameBuilder
         music.AddComponent<AudioSource>().loop = true;
         Filled<SoundTrackManager>(Obj("SoundTrackManager", managers), s => s.audioSourceContainer = music);
         Filled<SceneEffectManager>(Obj("SceneEffectManager", managers));
-        Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers));
+        Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers), SetUpSpawning);
         Filled<AdManager>(Obj("AdManager", managers));
         Filled<CoroutineManager>(Obj("CoroutineManager", managers));
 
         BuildCanvas(root.transform);
-
-        var loading = Obj("LoadingScreen");
-        Filled<LoadingScreenController>(loading, l => l.enemyPrefabList = new List<GameObject> { Prefab("Skeleton"), Prefab("Ghoul"), Prefab("Bat") });
     }
 
     /// <summary>The screen: the gauges controller with every panel it switches, and the overlays.</summary>
@@ -67,6 +72,7 @@ public static partial class GameBuilder
         screen.market = MarketPanel(gauges.transform);
         screen.touchController = TouchControllerPanel(gauges.transform);
         screen.pauseButton = Obj("PauseButton", gauges.transform, false);
+        screen.playerPortraits = HeroPortraits();
         Fill(screen, gauges);
 
         PromptDialog(canvas);

@@ -15,8 +15,9 @@ public static partial class GameBuilder
 
     static Sprite blankSprite;
 
-    /// <summary>Starts the game as the player does: the first scene loads, then the game's own code goes on.</summary>
-    public static void Boot(string saveFolder)
+    /// <summary>Starts the game as the player does: the first scene loads, then the game's own code goes
+    /// on. A level scene can be the first, as when the game is started in the editor from it.</summary>
+    public static void Boot(string saveFolder, string firstScene = FirstScene)
     {
         Engine.Reset();
         Directory.CreateDirectory(saveFolder);
@@ -26,7 +27,7 @@ public static partial class GameBuilder
         Engine.RegisterScene(Level.Intro.ToString(), BuildIntro);
         Engine.RegisterScene(Level.MainMenu.ToString(), BuildMainMenu);
         Engine.RegisterScene(Level.LevelTemplate.ToString(), BuildLevelTemplate);
-        Engine.LoadFirstScene(FirstScene);
+        Engine.LoadFirstScene(firstScene);
     }
 
     #region Helpers

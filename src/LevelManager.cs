@@ -532,9 +532,8 @@ public class LevelManager : CustomMonoBehaviour
 
                 if (breakableInfo.canBeFlippedHorizontally)
                 {
-                    // Range(-1, 2) gives -1, 0 or 1. A 0 collapses the x scale to zero, and 1
-                    // keeps it unflipped.
-                    breakableObj.transform.localScale = new Vector3(random.Range(-1, 2) * breakableObj.transform.localScale.x, breakableObj.transform.localScale.y, 1);
+                    // Range(0, 2) * 2 - 1 gives -1 (flipped) or 1 (unflipped).
+                    breakableObj.transform.localScale = new Vector3((random.Range(0, 2) * 2 - 1) * breakableObj.transform.localScale.x, breakableObj.transform.localScale.y, 1);
                 }
             }
 

@@ -21,10 +21,33 @@ public static class Play
         Engine.Run(1.5f, Program.FrameTime);
     }
 
-    public static void Boot(string saveFolder = null)
+    public static void Boot(string saveFolder = null, string firstScene = GameBuilder.FirstScene)
     {
         SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        GameBuilder.Boot(SaveFolder);
+        GameBuilder.Boot(SaveFolder, firstScene);
+    }
+
+    /// <summary>Boots to the main menu, then starts a new game in the world with the hero.</summary>
+    public static PlayerController ToLevel(PlayableCharacter hero, int world = 0, bool tutorial = false)
+    {
+        ToMainMenu();
+        return NewGame(hero, world, tutorial);
+    }
+
+    /// <summary>
+    /// From the main menu, starts a new game in the world with the hero as the hero chooser does, and
+    /// runs until the hero stands in the level. The tutorial is taken as played unless asked for.
+    /// </summary>
+    public static PlayerController NewGame(PlayableCharacter hero, int world = 0, bool tutorial = false)
+    {
+        GamePlayObserver.Instance.IsTutorialPlayed = !tutorial;
+        LevelManager.Instance.SelectedWorldIndex = world;
+        GameManager.Instance.PlayerInfo = new PlayerInfo { PlayableCharacter = hero };
+        ScreenGaugesController.Instance.ResetPlayerGauge();
+        ScreenGaugesController.Instance.GaugesStatus = GaugesStatus.InGame;
+        GameManager.Instance.NewGame();
+        Until(() => GameManager.Instance.PlayerInfo.PlayerController && GameManager.Instance.PlayerInfo.PlayerController.PlatformBehaviour.IsGrounded, 5f);
+        return GameManager.Instance.PlayerInfo.PlayerController;
     }
 
     public static void Do(params string[] commands)

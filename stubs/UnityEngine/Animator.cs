@@ -3,6 +3,7 @@
 // declares (AddClip), as an animation clip holds them: a clip starts when the trigger it waits for
 // is set or its bool turns true (a trigger set again restarts it; the bool turning false stops it),
 // and after its delay in the animator's scaled time it sends its message to the animator's object.
+// A clip may also need a bool to hold when it starts, as a state's transition condition does.
 // A trigger that no clip waits for is dropped at once.
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ namespace UnityEngine
             internal float delay;
             internal string message;
             internal object argument;
+            internal string condition;
         }
 
         readonly List<Clip> clips = new List<Clip>();
@@ -36,10 +38,11 @@ namespace UnityEngine
         /// <summary>
         /// Host API: declares a clip that waits for the trigger or bool named parameter and, delay
         /// seconds after it starts, sends message (with argument, if any) to the animator's object.
+        /// With a condition, the clip starts only while that bool is true ("!Name": while false).
         /// </summary>
-        public void AddClip(string parameter, float delay, string message, object argument = null)
+        public void AddClip(string parameter, float delay, string message, object argument = null, string condition = null)
         {
-            clips.Add(new Clip { parameter = StringToHash(parameter), delay = delay, message = message, argument = argument });
+            clips.Add(new Clip { parameter = StringToHash(parameter), delay = delay, message = message, argument = argument, condition = condition });
         }
 
         public bool GetBool(int id) { return bools.TryGetValue(id, out var v) && v; }
@@ -64,6 +67,7 @@ namespace UnityEngine
             foreach (var clip in clips)
             {
                 if (clip.parameter != id) continue;
+                if (clip.condition != null && GetBool(clip.condition.TrimStart('!')) == clip.condition.StartsWith("!")) continue;
                 playing.RemoveAll(p => p.Key == clip);
                 playing.Add(new KeyValuePair<Clip, float>(clip, clip.delay));
             }

@@ -23,13 +23,22 @@ namespace UnityEngine
     {
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
+        /// <summary>Pairs of layers whose colliders don't meet (the project's layer collision matrix).</summary>
+        static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignored.Add((layer1, layer2)); ignored.Add((layer2, layer1)); }
+            else { ignored.Remove((layer1, layer2)); ignored.Remove((layer2, layer1)); }
+        }
+
         /// <summary>The collider pairs that touched on the last step, for Enter, Stay and Exit.</summary>
         static List<(Collider2D, Collider2D)> touching = new List<(Collider2D, Collider2D)>();
 
         /// <summary>
         /// Called by the engine once per fixed step, after FixedUpdate: moves the bodies, then sends
         /// OnTriggerEnter2D/Stay2D/Exit2D to both sides of each pair of overlapping colliders where one
-        /// is a trigger and one belongs to a body.
+        /// is a trigger and one belongs to a body, on layers that meet.
         /// </summary>
         internal static void Simulate(float dt)
         {
@@ -51,7 +60,8 @@ namespace UnityEngine
                 bounds[i] = colliders[i].bounds;
                 for (int j = 0; j < i; j++)
                 {
-                    if (!(colliders[i].isTrigger || colliders[j].isTrigger) || owners[i] == owners[j]) continue;
+                    if (!(colliders[i].isTrigger || colliders[j].isTrigger) || owners[i] == owners[j]
+                        || ignored.Contains((colliders[i].gameObject.layer, colliders[j].gameObject.layer))) continue;
                     if (IsLive(colliders[j], owners[j]) && Overlap(bounds[i], bounds[j])) now.Add((colliders[j], colliders[i]));
                 }
             }
