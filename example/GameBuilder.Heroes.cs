@@ -171,13 +171,20 @@ public static partial class GameBuilder
         return p;
     }
 
-    static GameObject ProjectilePrefab<T, TCollider>(string name) where T : PlayerProjectileController where TCollider : Collider2D
+    /// <summary>A thrown thing: a kinematic body with a trigger, on the attack layer.</summary>
+    static GameObject ThrownPrefab<TCollider>(string name) where TCollider : Collider2D
     {
         var p = Prefab(name);
         p.layer = AttackLayer;
         p.AddComponent<Rigidbody2D>().isKinematic = true;
         p.AddComponent<TCollider>().isTrigger = true;
         p.AddComponent<SpriteRenderer>().sprite = blankSprite;
+        return p;
+    }
+
+    static GameObject ProjectilePrefab<T, TCollider>(string name) where T : PlayerProjectileController where TCollider : Collider2D
+    {
+        var p = ThrownPrefab<TCollider>(name);
         p.AddComponent<ParticleSystem>();
         Filled<T>(p);
         return p;
@@ -199,11 +206,7 @@ public static partial class GameBuilder
 
     static GameObject WeaponPrefab(string name)
     {
-        var p = Prefab(name);
-        p.layer = AttackLayer;
-        p.AddComponent<Rigidbody2D>().isKinematic = true;
-        p.AddComponent<BoxCollider2D>().isTrigger = true;
-        p.AddComponent<SpriteRenderer>().sprite = blankSprite;
+        var p = ThrownPrefab<BoxCollider2D>(name);
         p.AddComponent<ThrowableController>();
         return p;
     }
