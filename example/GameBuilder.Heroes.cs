@@ -42,9 +42,7 @@ public static partial class GameBuilder
                 c.swordDamageCollider = hit;
                 c.shurikenPrefab = ProjectilePrefab<NinjaShurikenController, CircleCollider2D>("Shuriken");
                 c.shurikenOffset = new Vector2(0.5f, 0.75f);
-                a.AddClip("Attack", 0.2f, "OnSwordAttack", null, "!" + Power);
-                a.AddClip("Attack", 0.1f, "OnNinjaDashAttack", null, Power);
-                a.AddClip("Throw", 0.2f, "OnThrowShuriken", null, Power);
+                PowerClips(a, "OnSwordAttack", "OnNinjaDashAttack", "OnThrowShuriken");
             }),
             wizardPrefab = Hero<WizardController, WizardPlatformController, WizardInputController>(PlayableCharacter.Wizard, (c, p, i, hit, a) =>
             {
@@ -60,9 +58,7 @@ public static partial class GameBuilder
                 c.staffDamageController = hit;
                 c.burningSkullPrefab = ProjectilePrefab<NecromancerBurningSkullController, BoxCollider2D>("BurningSkull");
                 c.burningSkullOffset = new Vector2(0.5f, 0.75f);
-                a.AddClip("Attack", 0.2f, "OnStaffAttack", null, "!" + Power);
-                a.AddClip("Attack", 0.2f, "OnUndeadAttack", null, Power);
-                a.AddClip("Throw", 0.2f, "OnThrowBurningSkull", null, Power);
+                PowerClips(a, "OnStaffAttack", "OnUndeadAttack", "OnThrowBurningSkull");
             }),
             warriorPrefab = Hero<WarriorController, WarriorPlatformController, WarriorInputController>(PlayableCharacter.Warrior, (c, p, i, hit, a) =>
             {
@@ -70,11 +66,17 @@ public static partial class GameBuilder
                 c.axeDamageController = hit;
                 c.monsterProjectilePrefab = ProjectilePrefab<WarriorMonsterProjectileController, BoxCollider2D>("MonsterProjectile");
                 c.monsterProjectileOffset = new Vector2(1.5f, 0.75f);
-                a.AddClip("Attack", 0.2f, "OnAxeAttack", null, "!" + Power);
-                a.AddClip("Attack", 0.2f, "OnMonsterAttack", null, Power);
-                a.AddClip("Throw", 0.2f, "OnMonsterSpit", null, Power);
+                PowerClips(a, "OnAxeAttack", "OnMonsterAttack", "OnMonsterSpit");
             }),
         };
+    }
+
+    /// <summary>The clips of a hero whose special power changes its attack and its throw.</summary>
+    static void PowerClips(Animator animator, string attack, string powerAttack, string powerThrow)
+    {
+        animator.AddClip("Attack", 0.2f, attack, null, "!" + Power);
+        animator.AddClip("Attack", 0.2f, powerAttack, null, Power);
+        animator.AddClip("Throw", 0.2f, powerThrow, null, Power);
     }
 
     /// <summary>
