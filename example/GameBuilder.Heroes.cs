@@ -110,7 +110,10 @@ public static partial class GameBuilder
         hurtBox.isTrigger = true;
         hurtBox.size = body.size;
         hurtBox.offset = body.offset;
-        var hit = Add<GenericDamageScript>("MeleeWeapon", hero.transform);
+        // The hitbox and the throw point turn with the sprite, which the platform part flips to face.
+        var visuals = Add<SpriteRenderer>("Visuals", hero.transform);
+        visuals.sprite = blankSprite;
+        var hit = Add<GenericDamageScript>("MeleeWeapon", visuals.transform);
         hit.targetTag = GameManager.ENEMY_TAG;
         hit.gameObject.layer = AttackLayer;
         var hitBox = hit.gameObject.AddComponent<BoxCollider2D>();
@@ -118,8 +121,6 @@ public static partial class GameBuilder
         hitBox.enabled = false;
         hitBox.size = new Vector2(1.5f, 1.5f);
         hitBox.offset = new Vector2(0.75f, 0.75f);
-        var visuals = Add<SpriteRenderer>("Visuals", hero.transform);
-        visuals.sprite = blankSprite;
 
         animator.AddClip("Attack", 0.1f, "EnablePart", hitBox);
         animator.AddClip("Attack", 0.35f, "DisablePart", hitBox);
@@ -134,7 +135,7 @@ public static partial class GameBuilder
         controller.damageObject = hurtBox.gameObject;
         controller.meleeWeapon = hit.gameObject;
         controller.spriteRenderer = visuals;
-        controller.throwableSpawnPoint = Obj("ThrowableSpawnPoint", hero.transform).transform;
+        controller.throwableSpawnPoint = Obj("ThrowableSpawnPoint", visuals.transform).transform;
         controller.throwableSpawnPoint.localPosition = new Vector3(0.5f, 0.75f);
         controller.healthParticleEffectPrefab = TransferEffectPrefab("HealthTransferEffect");
         controller.soulParticleEffectPrefab = TransferEffectPrefab("SoulTransferEffect");
