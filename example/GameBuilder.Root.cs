@@ -13,6 +13,14 @@ public static partial class GameBuilder
     /// <summary>The first scene: the persistent root, and the loading screen beside it.</summary>
     static void BuildLoading()
     {
+        BuildRoot();
+        var loading = Obj("LoadingScreen");
+        Filled<LoadingScreenController>(loading, l => l.enemyPrefabList = new List<GameObject> { Prefab("Skeleton"), Prefab("Ghoul"), Prefab("Bat") });
+    }
+
+    static void BuildRoot()
+    {
+        PhysicsSettings();
         var root = Obj("GameController");
         root.tag = GameManager.GAME_CONTROLLER_TAG;
         var mixer = new AudioMixer();
@@ -30,13 +38,13 @@ public static partial class GameBuilder
         Add<ProCamera2D>("MainCamera", root.transform).tag = GameManager.MAIN_CAMERA_TAG;
 
         var managers = root.transform;
-        Filled<LevelManager>(Obj("LevelManager", managers), lm => lm.worldList = Worlds());
+        Filled<LevelManager>(Obj("LevelManager", managers), SetUpLevelManager);
         Filled<CurrencyManager>(Obj("CurrencyManager", managers));
         Filled<InventoryManager>(Obj("InventoryManager", managers), im => { im.weaponList = WeaponPriceTable(); im.itemList = ItemPriceTable(); });
         Filled<GamePlayObserver>(Obj("GamePlayObserver", managers));
         SoundManagers(managers);
         SceneEffects(managers);
-        Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers));
+        Filled<EnemySpawnManager>(Obj("EnemySpawnManager", managers), SetUpSpawning);
         Filled<AdManager>(Obj("AdManager", managers), a =>
         {
             a.androidUnitIdInterstitial = "test-interstitial";
@@ -46,9 +54,6 @@ public static partial class GameBuilder
         Filled<CoroutineManager>(Obj("CoroutineManager", managers));
 
         BuildCanvas(root.transform);
-
-        var loading = Obj("LoadingScreen");
-        Filled<LoadingScreenController>(loading, l => l.enemyPrefabList = new List<GameObject> { Prefab("Skeleton"), Prefab("Ghoul"), Prefab("Bat") });
     }
 
     /// <summary>The screen: the gauges controller with every panel it switches, and the overlays.</summary>
@@ -72,6 +77,7 @@ public static partial class GameBuilder
         DebugButtons(screen.touchController);
         screen.pauseButton = Button("PauseButton", gauges.transform, screen.ToggleMenu).gameObject;
         screen.pauseButton.SetActive(false);
+        screen.playerPortraits = HeroPortraits();
         Fill(screen, gauges);
 
         PromptDialog(canvas);
