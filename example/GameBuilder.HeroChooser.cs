@@ -10,7 +10,6 @@ using UnityEngine.UI;
 
 public static partial class GameBuilder
 {
-    static readonly PlayableCharacter[] heroOrder = { PlayableCharacter.Knight, PlayableCharacter.Ranger, PlayableCharacter.Wizard, PlayableCharacter.Necromancer, PlayableCharacter.Warrior };
 
     static GameObject WorldMapPanel(Transform parent)
     {
@@ -36,13 +35,12 @@ public static partial class GameBuilder
         var switcher = Add<HeroSwitcherSystemController>("HeroSwitcher", panel.transform);
         var ring = Obj("Heroes", Obj("Platform", switcher.transform).transform);
         switcher.selectedHeroNameText = heroName;
-        switcher.heroes = heroOrder.Select(h => SelectableHero(h, ring.transform)).ToArray();
+        switcher.heroes = heroes.Select(h => SelectableHero(h, ring.transform)).ToArray();
         switcher.changes = new ShowedHeroChanges { useScale = true, scaleChangeAmout = 1f, useDark = true, darkChangeAmount = 0.5f, lockedCharacterColor = new Color(0.3f, 0.3f, 0.3f) };
         switcher.heroInfoPanel = HeroInfoPanel(panel.transform, switcher);
         Fill(switcher, switcher.gameObject);
         menu.switcherSystem = switcher;
         Button("MarketButton", panel.transform, menu.OnMarketTapped, "MARKET");
-        parent.GetComponent<ScreenGaugesController>().playerPortraits = heroOrder.Select(h => new PlayerPortrait { playableCharacter = h, portraitImage = blankSprite }).ToArray();
         return panel;
     }
 
@@ -105,20 +103,6 @@ public static partial class GameBuilder
         animator.SetTrigger("Demo");
         Filled<T>(demo);
         return new PlayableCharacterSpecialPowerInfoPanelItem { playableCharacter = hero, specialPowerInfoPanel = panel };
-    }
-
-    /// <summary>A pooled projectile: sprite, kinematic body, trigger collider, and its particles on the root or on the named children.</summary>
-    static GameObject ProjectilePrefab<T, TCollider>(string name, params string[] particleChildren) where T : PlayerProjectileController where TCollider : Collider2D
-    {
-        var p = Prefab(name);
-        p.AddComponent<SpriteRenderer>();
-        p.AddComponent<Rigidbody2D>().isKinematic = true;
-        p.AddComponent<TCollider>().isTrigger = true;
-        var particles = particleChildren.Length == 0 ? new[] { Particles(p) } : particleChildren.Select(c => Particles(Obj(c, p.transform))).ToArray();
-        var controller = p.AddComponent<T>();
-        if (controller is SwordWaveProjectileController wave) wave.effect = particles[0];
-        if (controller is WizardElementalBallController ball) { ball.fireParticles = particles[0]; ball.iceParticles = particles[1]; }
-        return p;
     }
 
     static ParticleSystem Particles(GameObject go)

@@ -375,6 +375,7 @@ namespace UnityEngine
             Build(build);
             try { SceneManager.sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single); }
             catch (Exception e) { Report(e); }
+            RunDestroys();
         }
         #endregion
     }
