@@ -1,7 +1,7 @@
 // Stand-in for Super Tilemap Editor's Tilemap component: a GridWidth x GridHeight grid of tile
 // values. Cell (x, y) covers [x, x + 1] x [y, y + 1] in the object's local space (one unit per
 // cell, row 0 at the bottom), as LevelManager places its points in tile units. UpdateMesh is the
-// renderer's step: it draws nothing and gives every filled cell a solid BoxCollider2D.
+// renderer's step: it draws nothing and gives the filled cells solid BoxCollider2Ds, one for each run in a row.
 using UnityEngine;
 
 namespace CreativeSpore.SuperTilemapEditor
@@ -50,6 +50,7 @@ namespace CreativeSpore.SuperTilemapEditor
             foreach (BoxCollider2D oldCollider in GetComponents<BoxCollider2D>())
                 Destroy(oldCollider);
 
+            // One collider for each run of filled cells in a row, as the tilemap's collider merges them.
             for (int y = 0; y < gridHeight; y++)
             {
                 for (int x = 0; x < gridWidth; x++)
@@ -57,9 +58,12 @@ namespace CreativeSpore.SuperTilemapEditor
                     if (GetTileData(x, y) == TileData.Empty)
                         continue;
 
-                    BoxCollider2D cellCollider = gameObject.AddComponent<BoxCollider2D>();
-                    cellCollider.size = new Vector2(1f, 1f);
-                    cellCollider.offset = new Vector2(x + 0.5f, y + 0.5f);
+                    int start = x;
+                    while (x + 1 < gridWidth && GetTileData(x + 1, y) != TileData.Empty)
+                        x++;
+                    BoxCollider2D runCollider = gameObject.AddComponent<BoxCollider2D>();
+                    runCollider.size = new Vector2(x - start + 1, 1f);
+                    runCollider.offset = new Vector2((start + x + 1) * 0.5f, y + 0.5f);
                 }
             }
         }

@@ -4,12 +4,19 @@
 // or on a parent.
 using System;
 
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
+
+        /// <summary>Every collider made, for the physics world to go over.</summary>
+        internal static readonly List<Collider2D> all = new List<Collider2D>();
+
+        protected Collider2D() { all.Add(this); }
 
         /// <summary>The collider's width and height in the world, for the given lossy scale.</summary>
         internal abstract Vector2 WorldSize(Vector3 scale);

@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>[]> methods = new Dictionary<Type, Dictionary<string, MethodInfo>[]>();
         static string pendingScene;
         static AsyncOperation pendingOperation;
         static int building, sceneId, order, fixedSteps;
@@ -140,14 +140,19 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
+            Version++;
             go.scene = sceneId;
             go.order = order++;
             objects.Add(go);
         }
 
         #region Lifecycle
+        /// <summary>Changes whenever an object or component comes, goes, or is switched on or off.</summary>
+        internal static int Version { get; private set; }
+
         internal static void Sync(GameObject go)
         {
+            Version++;
             if (building > 0 || go.destroyed) return;
             foreach (var c in go.components.ToArray())
             {
@@ -201,7 +206,7 @@ namespace UnityEngine
             foreach (var go in objects.ToArray())
                 if (go.activeInHierarchy)
                     foreach (var c in go.components)
-                        if (Runs(c)) running.Add(c);
+                        if (Find(c.GetType(), message, 0) != null && Runs(c)) running.Add(c);
             foreach (var c in running)
                 if (Runs(c)) Call(c, message);
         }
@@ -231,12 +236,13 @@ namespace UnityEngine
 
         static MethodInfo Find(Type type, string message, int parameters)
         {
-            var key = (type, message, parameters);
-            if (methods.TryGetValue(key, out var found)) return found;
+            if (!methods.TryGetValue(type, out var byCount))
+                methods[type] = byCount = new[] { new Dictionary<string, MethodInfo>(), new Dictionary<string, MethodInfo>() };
+            if (byCount[parameters].TryGetValue(message, out var found)) return found;
             for (var t = type; t != null && found == null; t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == message && m.GetParameters().Length == parameters && !m.IsGenericMethod) { found = m; break; }
-            methods[key] = found;
+            byCount[parameters][message] = found;
             return found;
         }
 
@@ -326,6 +332,7 @@ namespace UnityEngine
         static void DestroyNow(Object obj)
         {
             if (!obj) return;
+            Version++;
             if (obj is GameObject go)
             {
                 go.destroyed = true;

@@ -42,7 +42,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Simulate(float dt)
         {
-            var colliders = Object.FindObjectsOfType<Collider2D>();
+            var colliders = Active().ToArray();
             var owners = new Rigidbody2D[colliders.Length];
             var bounds = new Bounds[colliders.Length];
             for (int i = 0; i < colliders.Length; i++)
@@ -55,14 +55,15 @@ namespace UnityEngine
 
             var now = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
+                if (IsLive(colliders[i], owners[i])) bounds[i] = colliders[i].bounds;
+            for (int i = 0; i < colliders.Length; i++)
             {
-                if (!IsLive(colliders[i], owners[i])) continue;
-                bounds[i] = colliders[i].bounds;
-                for (int j = 0; j < i; j++)
+                if (!colliders[i].isTrigger || !IsLive(colliders[i], owners[i])) continue;
+                for (int j = 0; j < colliders.Length; j++)
                 {
-                    if (!(colliders[i].isTrigger || colliders[j].isTrigger) || owners[i] == owners[j]
+                    if (j == i || colliders[j].isTrigger && j > i || owners[i] == owners[j]
                         || ignored.Contains((colliders[i].gameObject.layer, colliders[j].gameObject.layer))) continue;
-                    if (IsLive(colliders[j], owners[j]) && Overlap(bounds[i], bounds[j])) now.Add((colliders[j], colliders[i]));
+                    if (IsLive(colliders[j], owners[j]) && Overlap(bounds[i], bounds[j])) now.Add(j < i ? (colliders[j], colliders[i]) : (colliders[i], colliders[j]));
                 }
             }
             foreach (var pair in now)
@@ -70,6 +71,19 @@ namespace UnityEngine
             foreach (var pair in touching)
                 if (!Touched(now, pair)) Send(pair, "OnTriggerExit2D");
             touching = now;
+        }
+
+        static List<Collider2D> active;
+        static int activeVersion = -1;
+
+        /// <summary>The colliders on active objects, gathered again once objects have changed.</summary>
+        static List<Collider2D> Active()
+        {
+            if (activeVersion == Engine.Version) return active;
+            Collider2D.all.RemoveAll(c => c.destroyed);
+            active = Collider2D.all.FindAll(c => c.gameObject.activeInHierarchy);
+            activeVersion = Engine.Version;
+            return active;
         }
 
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance, int layerMask)
@@ -148,7 +162,7 @@ namespace UnityEngine
         /// <summary>The enabled colliders on active objects on the mask's layers, but not those of an unsimulated body.</summary>
         static IEnumerable<Collider2D> Queried(int layerMask)
         {
-            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+            foreach (var c in Active())
                 if ((layerMask & (1 << c.gameObject.layer)) != 0 && IsLive(c, c.GetComponentInParent<Rigidbody2D>()))
                     yield return c;
         }
