@@ -78,28 +78,25 @@ public class MenuTests
     [Fact]
     public void InGameMenuOpensAndClosesFromTheKeysAndThePauseButtonAndLeadsToTheMainMenu()
     {
-        Play.ToMainMenu();
-        GameManager.Instance.PlayerInfo = new PlayerInfo();
-        Screen.GaugesStatus = GaugesStatus.InGame;
+        var hero = (KnightController)Play.ToLevel(PlayableCharacter.Knight);
+        Play.Do("press UiMenu", "tap PauseButton");
+        Assert.Equal(GaugesStatus.InGame, Screen.GaugesStatus);
+        Play.Do("wait 2");
         foreach (var (open, close) in new[] { ("press UiMenu", "press UiCancel"), ("tap PauseButton", "press UiMenu"), ("press UiMenu", "press UiOk") })
         {
             Play.Do(open);
-            Assert.Equal((GaugesStatus.InGameMenu, 0f), (Screen.GaugesStatus, Time.timeScale));
+            Assert.Equal((GaugesStatus.InGameMenu, 0f, false), (Screen.GaugesStatus, Time.timeScale, hero.inputController.enabled));
             Play.Do(close);
-            Assert.Equal((GaugesStatus.InGame, 1f), (Screen.GaugesStatus, Time.timeScale));
+            Assert.Equal((GaugesStatus.InGame, 1f, true), (Screen.GaugesStatus, Time.timeScale, hero.inputController.enabled));
         }
-        Screen.InGameMenuLocked = true;
-        Play.Do("press UiMenu", "tap PauseButton");
-        Assert.Equal(GaugesStatus.InGame, Screen.GaugesStatus);
-        Screen.InGameMenuLocked = false;
 
         Play.Do("press UiMenu", "press UiUp", "press UiOk");
         Assert.Equal("This will end current session! Are you sure?", Prompt.message.text);
         File.Delete(Path.Combine(Play.SaveFolder, "SaveData.dat"));
         Play.Do("tap PositiveButton");
-        Play.Until(() => Screen.GaugesStatus == GaugesStatus.MainMenu, 5f);
+        Play.Until(() => Screen.GaugesStatus == GaugesStatus.MainMenu && Engine.ActiveSceneName == "MainMenu", 5f);
         Assert.True(File.Exists(Path.Combine(Play.SaveFolder, "SaveData.dat")));
-        Assert.Null(GameManager.Instance.PlayerInfo);
+        Assert.False(hero);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -127,15 +124,8 @@ public class MenuTests
     [Fact]
     public void DuringPlayOptionsGoBackToTheInGameMenu()
     {
-        Play.ToMainMenu();
-        var hero = new GameObject("Hero");
-        hero.SetActive(false);
-        hero.transform.SetParent(new GameObject("HeroRoot").transform);
-        var standIn = hero.AddComponent<WarriorController>();
-        standIn.IsInputEnabled = new LockableBool(true, null, null);
-        GameManager.Instance.PlayerInfo = new PlayerInfo { PlayerController = standIn };
-        Screen.GaugesStatus = GaugesStatus.InGame;
-        Play.Do("press UiMenu", "press UiDown", "press UiOk");
+        Play.ToLevel(PlayableCharacter.Knight);
+        Play.Do("wait 2", "press UiMenu", "press UiDown", "press UiOk");
         Assert.Equal((GaugesStatus.Options, 0f), (Screen.GaugesStatus, Time.timeScale));
         Play.Do("tap BackButton");
         Assert.Equal((GaugesStatus.InGameMenu, 0f), (Screen.GaugesStatus, Time.timeScale));
