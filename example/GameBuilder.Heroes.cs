@@ -299,7 +299,7 @@ public static partial class GameBuilder
             t.attackButton = Button("Attack", panel.transform);
             t.throwButton = Button("Throw", panel.transform);
             t.healLightStoneButton = Button("HealLightStone", panel.transform);
-            t.touchControllerImageList = heroes.Select(h => new TouchControllerImages { playableCharacter = h }).ToList();
+            t.touchControllerImageList = heroes.Select(h => new TouchControllerImages { playableCharacter = h, specialPowerAttackSprite = Icon(h + "PowerAttack"), specialPowerThrowSprite = Icon(h + "PowerThrow") }).ToList();
             t.touchControllerImageList.ForEach(images => Fill(images, panel));
         });
         return panel;
