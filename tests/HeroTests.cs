@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -185,6 +184,9 @@ public class HeroTests
             Play.Do("wait 0.25");
             Assert.True(hero.GetComponent<PlayerInputController>().enabled);
             Assert.InRange(hero.transform.position.x - x, 7f, 9f);
+            float health = hero.CharacterProperties.Health;
+            Drop(hero, GameManager.POISON_POT_TAG);
+            Assert.Equal(health, hero.CharacterProperties.Health);
         }
         var enemy = Enemy(hero.transform.position.x + 4f);
         Play.Do("press " + action);
