@@ -69,7 +69,7 @@ public class EndGameController : CustomMonoBehaviour
 	}
 
 	void Start() {
-		if (!instance) {
+		if (instance == this) {
 			// First of all, disable all the frames
 			frameList.ForEach(image => {
 				image.gameObject.SetActive(false);

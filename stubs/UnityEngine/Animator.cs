@@ -91,5 +91,12 @@ namespace UnityEngine
         {
             Update(Time.deltaTime);
         }
+
+        /// <summary>The engine's message: the state machine starts in its default state, whose clip
+        /// (declared for the parameter "") plays from its start.</summary>
+        void OnEnable()
+        {
+            SetTrigger(StringToHash(""));
+        }
     }
 }
