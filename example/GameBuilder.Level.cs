@@ -10,7 +10,8 @@ using UnityEngine.UI;
 public static partial class GameBuilder
 {
     static readonly string[] worldNames = { "The Forgotten Keep", "Sunken Halls", "Ember Caves", "Fire Pits", "Skull Throne" };
-    static readonly PlayableCharacter[] worldUnlocks = { PlayableCharacter.Ranger, PlayableCharacter.Wizard, PlayableCharacter.Necromancer, PlayableCharacter.Warrior, PlayableCharacter.None };
+    // A world's hero is unlocked when the world is reached (ScorePanelController reads the new world's).
+    static readonly PlayableCharacter[] worldUnlocks = { PlayableCharacter.None, PlayableCharacter.Ranger, PlayableCharacter.Wizard, PlayableCharacter.Necromancer, PlayableCharacter.Warrior };
     static readonly string[] enemyNames = { "Skeleton", "Ghoul", "Zombie", "Imp", "Demon", "Wraith" };
 
     /// <summary>The decoration groups that each world's background manager looks up, by world.</summary>

@@ -424,9 +424,10 @@ public class GameManager : CustomMonoBehaviour
                                 else
                                 {
                                     // Load the map screen
+                                    DestroyPlayer();
                                     ScreenGaugesController.Instance.GaugesStatus = GaugesStatus.WorldMap;
                                 }
-                            }, 1.0f, false, LevelManager.Instance.IsWorldChanged == true);
+                            }, 1.0f);
                     };
 
                     ScreenGaugesController.Instance.GaugesStatus = GaugesStatus.ScorePanel;

@@ -91,15 +91,15 @@ public class StatsPanelController : CustomMonoBehaviour
     {
         yield return LerpCoroutine(
             (t) => { playerAttributeButtonController.attributeText.fontSize = Mathf.Lerp(FONT_SIZE_DEFAULT, FONT_SIZE_BIG, t); },
-            null, null, 0.5f
+            null, null, 0.5f, LerpOperationType.Incremental, true
         );
 
         yield return LerpCoroutine(
             (t) => { playerAttributeButtonController.attributeText.fontSize = Mathf.Lerp(FONT_SIZE_BIG, FONT_SIZE_DEFAULT, t); },
-            null, null, 0.5f
+            null, null, 0.5f, LerpOperationType.Incremental, true
         );
 
-        yield return WaitForSecondsCoroutine(0.25f);
+        yield return WaitForSecondsCoroutine(0.25f, true);
 
         UpgradedAction(selectedAttribute);
         gameObject.SetActive(false);

@@ -1,6 +1,7 @@
 // Stand-in for ProCamera2D's camera component: it keeps its targets and follows them in
 // LateUpdate, snapping its object (x, y) to the influence-weighted mean of their positions plus
-// offsets; z stays as it is.
+// offsets; z stays as it is. Its follow moves by the frame's scaled time, so while the game is
+// paused the camera stays where it is.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -45,6 +46,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
         {
             // Destroyed targets stop counting.
             cameraTargets.RemoveAll(t => t.TargetTransform == null);
+            if (Time.deltaTime == 0f) return;
 
             float sumX = 0f, sumY = 0f, weightX = 0f, weightY = 0f;
             foreach (CameraTarget target in cameraTargets)
