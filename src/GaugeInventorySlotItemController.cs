@@ -78,10 +78,11 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
             else
             {
                 InventorySlot = actualInventorySlot;
-                // Resets the thrown weapon to zero quantity so SelectFirstWeaponSlot below picks a
-                // weapon from the restored real slots.
-                GameManager.Instance.PlayerInfo.PlayerController.currentThrowableWeapon = new WeaponInventoryItem { quantity = 0 };
             }
+
+            // Resets the thrown weapon to zero quantity so SelectFirstWeaponSlot below picks a
+            // weapon from the slots now shown.
+            GameManager.Instance.PlayerInfo.PlayerController.currentThrowableWeapon = new WeaponInventoryItem { quantity = 0 };
 
             // A running cooldown from the previous slot would otherwise finish later and repaint
             // this one. The handle is not cleared here.
