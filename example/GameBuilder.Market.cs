@@ -65,8 +65,8 @@ public static partial class GameBuilder
         return panel;
     }
 
-    /// <summary>A quick slot; the in-play gauges give it their controller, and a tap reaches OnTouched.</summary>
-    static GaugeInventorySlotItemController GaugeSlotItem(string name, Transform parent, PlayerGaugesController gauges = null)
+    /// <summary>A quick slot as the market shows it.</summary>
+    static GaugeInventorySlotItemController GaugeSlotItem(string name, Transform parent)
     {
         var go = Obj(name, parent);
         var slot = go.AddComponent<GaugeInventorySlotItemController>();
@@ -74,8 +74,6 @@ public static partial class GameBuilder
         slot.quantityText = Add<TextMeshProUGUI>(name + "Quantity", go.transform);
         slot.disablerImage = Add<Image>("Disabler", go.transform);
         slot.selectionFrameImage = Add<Image>("SelectionFrame", go.transform);
-        slot.playerGaugesContoller = gauges;
-        if (gauges) go.AddComponent<TouchButton>().ButtonDownEvent += slot.OnTouched;
         return slot;
     }
 
