@@ -160,7 +160,7 @@ public class ScreenGaugesController : CustomMonoBehaviour
         if (!instance)
         {
             instance = this;
-            ScorePanelController = scorePanel.GetComponentInChildren<ScorePanelController>();
+            ScorePanelController = scorePanel.GetComponentInChildren<ScorePanelController>(true);
 
             playerGaugesController = GetComponentInChildren<PlayerGaugesController>(true);
 

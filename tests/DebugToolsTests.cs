@@ -46,25 +46,72 @@ public class DebugToolsTests
     }
 
     [Fact]
-    public void CheatsToggleShowsItsMessageOutsideTheMainMenuAndAddMoneyGives1000Coins()
+    public void CheatsToggleOutsideTheMainMenuKeepsTheHeroAliveAndTheStoneUnreportedAtZero()
     {
-        Play.Boot();
-        Engine.Run(2f, Program.FrameTime);
-        var message = OnScreenMessageController.Instance;
-        ScreenGaugesController.Instance.touchController.SetActive(true); // as in a level, once the
-        message.Hide();                                                   // world's name has shown
-        Play.Do("tap Cheats");
-        Assert.Equal((true, true, "Cheats are enabled"), (GameManager.Instance.IsCheatEnabled, message.IsVisible, message.Message));
-        Play.Do("wait 1", "tap Cheats");
-        Assert.Equal((false, "Cheats are disabled"), (GameManager.Instance.IsCheatEnabled, message.Message));
-        var coins = CurrencyManager.Instance.Coins;
-        Play.Do("tap AddMoney");
-        Assert.Equal(coins + 1000, CurrencyManager.Instance.Coins);
-
-        Play.Do("touch");
-        Play.Until(() => Engine.ActiveSceneName == "MainMenu", 10f);
+        Play.ToMainMenu();
         GameManager.Instance.ToggleCheat();
         Assert.False(GameManager.Instance.IsCheatEnabled);
+        var hero = Play.NewGame(PlayableCharacter.Knight);
+        var message = OnScreenMessageController.Instance;
+        Play.Do("tap Cheats");   // over the world's name: it flips without a word
+        Assert.True(GameManager.Instance.IsCheatEnabled);
+        Assert.StartsWith("<size=16>The Forgotten Keep", message.Message);
+        Play.Do("wait 1.5", "tap Cheats");
+        Assert.Equal((false, true, "Cheats are disabled"), (GameManager.Instance.IsCheatEnabled, message.IsVisible, message.Message));
+        Play.Do("wait 1.1", "tap Cheats");
+        Assert.Equal((true, "Cheats are enabled"), (GameManager.Instance.IsCheatEnabled, message.Message));
+
+        hero.ApplyDamage(new DamageInfo { amount = 10000 });
+        var stone = LightStoneContainerController.Instance.lightStoneControllerList.Single();
+        stone.Corrupt(10000);
+        Play.Do("wait 1");
+        Assert.Equal((0f, false, 0f, true), (hero.CharacterProperties.Health, hero.AnimatorBase.IsDead, stone.health, stone.Collider.enabled));
+        Assert.False(message.IsVisible);
+
+        Play.Do("tap Cheats");
+        hero.ApplyDamage(new DamageInfo { amount = 1 });
+        Assert.True(hero.AnimatorBase.IsDead);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SkipLevelHealsEveryStoneAndTheLevelEnds()
+    {
+        Play.ToLevel(PlayableCharacter.Knight);
+        Play.Do("tap SkipLevel");
+        var gauges = ScreenGaugesController.Instance;
+        Play.Until(() => gauges.GaugesStatus == GaugesStatus.ScorePanel, 6f);
+        Assert.Equal((0, 1), (LevelManager.Instance.WorldIndex, LevelManager.Instance.LevelIndexInTheWorld));
+
+        gauges.ScorePanelController.FinishedAction();
+        Play.Until(() => gauges.GaugesStatus == GaugesStatus.InGame && LightStoneContainerController.Instance, 5f);
+        var stones = LightStoneContainerController.Instance.lightStoneControllerList;
+        Assert.Equal(2, stones.Count);
+        Play.Do("tap SkipLevel");
+        Assert.All(stones, s => Assert.Equal((s.healthMax, true), (s.health, s.IsFullyHealed)));
+        Play.Until(() => gauges.GaugesStatus == GaugesStatus.ScorePanel, 6f);
+        Assert.Equal((1, 0, true), (LevelManager.Instance.WorldIndex, LevelManager.Instance.LevelIndexInTheWorld, LevelManager.Instance.IsWorldChanged));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SkipWorldGoesToTheWorldsLastLevelBeforeTheLevelEnds()
+    {
+        Play.ToLevel(PlayableCharacter.Knight);
+        Play.Do("tap SkipWorld");
+        Assert.Equal((0, 1), (LevelManager.Instance.WorldIndex, LevelManager.Instance.LevelIndexInTheWorld));
+        Play.Until(() => ScreenGaugesController.Instance.GaugesStatus == GaugesStatus.ScorePanel, 6f);
+        Assert.Equal((1, 0, true), (LevelManager.Instance.WorldIndex, LevelManager.Instance.LevelIndexInTheWorld, LevelManager.Instance.IsWorldChanged));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AddMoneyGives1000CoinsAndUpdatesTheHud()
+    {
+        var hero = Play.ToLevel(PlayableCharacter.Knight);
+        CurrencyManager.Instance.AddCoin(7);
+        Play.Do("tap AddMoney");
+        Assert.Equal((1007, "1007"), (CurrencyManager.Instance.Coins, hero.GaugeController.coinText.text));
         Assert.Empty(Engine.Exceptions);
     }
 
