@@ -20,6 +20,11 @@ public class CloudRainEffectController : CustomMonoBehaviour
         rainSplashEffectPooler = new ObjectPooler(rainSplashEffectPrefab, maxPoolSizeForRainSplashEffect);
     }
 
+    private void OnDestroy()
+    {
+        rainSplashEffectPooler.Destroy();
+    }
+
     public void OnParticleCollision(GameObject other)
     {
         // Refills the shared list each call, so it holds only this collider's hits.

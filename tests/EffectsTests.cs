@@ -1,5 +1,7 @@
+using Action = System.Action;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -52,20 +54,29 @@ public class EffectsTests
     }
 
     [Fact]
-    public void AtGameOverTheTextShowsAndItsThemeFollowsTheWorldThemeOnce()
+    public void ALevelStartsARandomThemeOfItsWorldKeepsItWhenPickedAgainAndGameOverFollowsItOnce()
     {
-        Play.ToMainMenu();
+        Play.ToLevel(PlayableCharacter.Ranger);
         var music = SoundTrackManager.Instance;
-        music.PlaySceneMainTheme();
-        Engine.Run(3f);
+        Engine.Run(1.5f);
         var theme = music.FadeInAudioSource;
         Assert.Contains(theme.clip, LevelManager.Instance.CurrentWorld.soundTracks);
-        Assert.DoesNotContain("GAME OVER", Program.Screen());
+        Assert.Equal((true, 1f, false), (theme.isPlaying, theme.volume, music.FadeOutAudioSource.isPlaying));
+        for (int i = 0; i < 10; i++)
+        {
+            var playing = music.FadeInAudioSource;
+            music.PlaySceneMainTheme();
+            Assert.Equal(playing.clip == music.FadeInAudioSource.clip, playing == music.FadeInAudioSource);
+        }
 
+        Engine.Run(3f);
+        theme = music.FadeInAudioSource;
+        float played = theme.time;
+        Assert.DoesNotContain("GAME OVER", Program.Screen());
         GameOverTextController.Instance.Show();
         music.PlayGameOverTheme();
         Assert.Contains("GameOver: GAME OVER", Program.Screen());
-        Assert.InRange(music.SoundTrackLastPlayPosition, 2.9f, 3.1f);
+        Assert.Equal(played, music.SoundTrackLastPlayPosition);
         Engine.Run(music.gameOverClip.length - 0.5f);
         Assert.Equal((music.gameOverClip, true), (music.FadeInAudioSource.clip, music.FadeInAudioSource.isPlaying));
         Assert.False(theme.isPlaying);
@@ -94,31 +105,35 @@ public class EffectsTests
         Assert.Equal(1f, music.FadeInAudioSource.volume);
     }
 
+    static void NextLevel()
+    {
+        LevelManager.Instance.GotoNextLevel();
+        GameManager.Instance.LoadScene(Level.LevelTemplate);
+        Engine.Run(0.1f, Program.FrameTime);
+    }
+
     [Fact]
     public void RainFallsOnRainyLevelsOnlyChangesItsRateEvery10To19SecondsAndStopClearsIt()
     {
-        Play.ToMainMenu();
+        Play.ToLevel(PlayableCharacter.Ranger);
         var effects = SceneEffectManager.Instance;
         var rain = effects.rainEffect;
-        var level = LevelManager.Instance.CurrentLevel;
-        level.willRain = false;
-        effects.Play();
         Engine.Run(1f);
         Assert.False(rain.isPlaying);
-        effects.Stop();
 
-        level.willRain = true;
-        effects.Play();
+        float start = Time.time;
+        NextLevel();
         Assert.True(rain.isPlaying && rain.particleCount > 0);
         var emission = rain.emission;
         emission.rateOverTime = new ParticleSystem.MinMaxCurve(0f, 0f);
-        float start = Time.time;
         Play.Until(() => rain.emission.rateOverTime.constantMin > 0, 30f);
         Assert.InRange(Time.time - start, 10f, 20f);
         var rate = rain.emission.rateOverTime;
         Assert.InRange(rate.constantMin, 30f, 99f);
         Assert.Equal(rate.constantMin * 5, rate.constantMax);
 
+        Engine.Run(0.5f);
+        Assert.True(rain.particleCount > 0);
         effects.Stop();
         Assert.Equal((false, 0), (rain.isPlaying, rain.particleCount));
         Engine.Run(20f);
@@ -127,15 +142,33 @@ public class EffectsTests
     }
 
     [Fact]
-    public void RainSplashesFromItsPoolWhereItHits()
+    public void TheCloudsInALevelAreSwitchedOffByStopAndOnByPlay()
     {
+        // No built level holds a cloud when it loads (W3 spawns its own later), so this one is given one.
         Play.ToMainMenu();
+        var cloud = LevelManager.Instance.worldList[2].backgroundManagerPrefab.GetComponent<BackgroundManagerControllerW3>().cloudPrefab;
+        var build = (Action)typeof(GameBuilder).GetMethod("BuildLevelTemplate", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate(typeof(Action));
+        Engine.RegisterScene(Level.LevelTemplate.ToString(), () => { build(); Object.Instantiate(cloud); });
+        Play.NewGame(PlayableCharacter.Ranger);
+        var effects = SceneEffectManager.Instance;
+        effects.Stop();
+        Assert.False(CloudController.Instance.gameObject.activeSelf);
+        effects.Play();
+        Assert.True(CloudController.Instance.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void RainSplashesFromItsOnePoolWhereItHitsTheGround()
+    {
+        Play.ToLevel(PlayableCharacter.Ranger, world: 1);
         var rain = SceneEffectManager.Instance.rainEffect;
-        var ground = new GameObject("Ground");
+        var ground = GameObject.FindWithTag(GameManager.TILE_MAP_PLATFORM_TAG);
         rain.Collide(ground, new Vector3(2, 1, 0), new Vector3(5, 1, 0));
         var splashes = Object.FindObjectsOfType<RainSplashEffectController>();
         Assert.Equal(new[] { new Vector3(2, 0.6f, 0), new Vector3(5, 0.6f, 0) }, splashes.Select(s => s.transform.position));
         var pool = splashes[0].transform.parent;
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == pool.name);
         int size = pool.childCount;
 
         Engine.Run(1f);
