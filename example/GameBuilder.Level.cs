@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using CreativeSpore.SuperTilemapEditor;
 using Rewired.ComponentControls;
 using TMPro;
@@ -11,7 +10,6 @@ public static partial class GameBuilder
 {
     static readonly string[] worldNames = { "The Forgotten Keep", "Sunken Halls", "Ember Caves", "Fire Pits", "Skull Throne" };
     static readonly PlayableCharacter[] worldUnlocks = { PlayableCharacter.Ranger, PlayableCharacter.Wizard, PlayableCharacter.Necromancer, PlayableCharacter.Warrior, PlayableCharacter.None };
-    static readonly string[] enemyNames = { "Skeleton", "Ghoul", "Zombie", "Imp", "Demon", "Wraith" };
 
     /// <summary>The decoration groups that each world's background manager looks up, by world.</summary>
     static readonly string[][] decorationGroups =
@@ -34,6 +32,7 @@ public static partial class GameBuilder
     {
         BuildRoot();
         BuildLevelLayout();
+        BuildLevelHazards();
     }
 
     /// <summary>What the scripts look up by tag: the tile map platform, the containers and the light stone container.</summary>
@@ -102,7 +101,7 @@ public static partial class GameBuilder
                 soundTracks = new[] { new AudioClip("W" + (i + 1) + "Theme1", 60f), new AudioClip("W" + (i + 1) + "Theme2", 60f) },
                 backgroundManagerPrefab = BackgroundManagerPrefab(i),
                 breakableInfos = breakables,
-                reaperInfo = new ReaperInfo { prefab = Prefab("Reaper"), health = 1000, soul = 100, damage = 20, coin = 50 },
+                reaperInfo = new ReaperInfo { prefab = ReaperPrefab(), health = 1000, soul = 100, damage = 20, coin = 50 },
                 levelList = new List<LevelInfo>
                 {
                     new LevelInfo { name = "Level 1", crystalCount = LevelCrystalCount.One, spawningFrequency = 5f, willRain = i % 2 == 1 },
@@ -208,61 +207,6 @@ public static partial class GameBuilder
             t.targetMask = new LayerMask { value = 1 << HurtBoxLayer };
             t.colors = new[] { Color.white, Color.cyan, Color.red, Color.red, Color.black };
         });
-        return p;
-    }
-
-    /// <summary>The enemy lists of each world, two kinds a world (one more unlocks with each level), and
-    /// the wall enemies, barrels and surprise box of every level.</summary>
-    static void SetUpSpawning(EnemySpawnManager spawner)
-    {
-        var enemies = enemyNames.Select(EnemyPrefab).ToArray();
-        spawner.worldInfos = worldNames.Select((name, i) => new WorldInfo
-        {
-            worldName = name,
-            enemyInfos = new[] { Enemy(enemies[i], 0.6f, i), Enemy(enemies[i + 1], 0.4f, i + 1) },
-        }).ToArray();
-        spawner.wallEnemyInfo = new[] { Enemy(enemies[0], 1f, 0) };
-        var barrel = Prefab("Barrel");
-        var rolling = Obj("Rolling", barrel.transform);
-        rolling.AddComponent<Rigidbody2D>();
-        rolling.AddComponent<CircleCollider2D>();
-        rolling.AddComponent<BarrelRollingController>();
-        spawner.barrelPrefab = barrel;
-    }
-
-    static EnemyInfo Enemy(GameObject prefab, float probability, int strength)
-    {
-        return new EnemyInfo { enemy = prefab, spawnProbability = probability, locked = true, health = 100 + 50 * strength, soul = 10 + 5 * strength, damage = 10 + 5 * strength, coin = 3 + strength, probabilityCoefficient = 1f };
-    }
-
-    /// <summary>
-    /// A plain walking enemy: the body with its platform part, the sprite (child 0), the damage
-    /// collider that hurts the hero and takes its hits (child 1), and its effects.
-    /// </summary>
-    static GameObject EnemyPrefab(string name)
-    {
-        var p = Prefab(name);
-        p.AddComponent<Rigidbody2D>();
-        p.AddComponent<CircleCollider2D>().offset = new Vector2(0f, 0.5f);
-        p.AddComponent<BoxCollider2D>().offset = new Vector2(0f, 0.5f);
-        p.AddComponent<Animator>();
-        var sprite = Add<SpriteRenderer>("Sprite", p.transform);
-        sprite.sprite = blankSprite;
-        var damage = Add<EnemyDamageController>("Damage", p.transform);
-        damage.tag = GameManager.ENEMY_TAG;
-        var hit = damage.gameObject.AddComponent<BoxCollider2D>();
-        hit.isTrigger = true;
-        hit.offset = new Vector2(0f, 0.5f);
-        var ground = new LayerMask { value = 1 << GroundLayer };
-        var enemy = p.AddComponent<GroundedEnemyController>();
-        Filled<EnemyPlatformController>(p, e => { e.groundMask = ground; e.visuals = sprite.gameObject; });
-        enemy.damageCollider = hit;
-        enemy.obstacleMask = ground;
-        enemy.fireEffect = Add<ParticleSystem>("FireEffect", p.transform);
-        enemy.iceEffect = Add<ParticleSystem>("IceEffect", p.transform);
-        enemy.deathEffect = Add<ParticleSystem>("DeathEffect", p.transform);
-        enemy.soulTransferEffectPrefab = Prefab("SoulTransferEffect");
-        Add<TransferDeadParticleEffectController>("Effect", enemy.soulTransferEffectPrefab.transform).gameObject.AddComponent<ParticleSystem>();
         return p;
     }
 }
