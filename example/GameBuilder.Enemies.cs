@@ -23,7 +23,6 @@ public static partial class GameBuilder
         spawner.surpriseBoxPrefab = Prefab("SurpriseBox");
         spawner.surpriseBoxPrefab.tag = GameManager.SURPRISE_BOX_TAG;
         spawner.surpriseBoxPrefab.AddComponent<SpriteRenderer>().sprite = blankSprite;
-        spawner.surpriseBoxSpawnPeriodInterval = 10;
     }
 
     static EnemyInfo Enemy(GameObject prefab, float probability, int strength)

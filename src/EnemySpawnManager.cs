@@ -150,6 +150,7 @@ public class EnemySpawnManager : CustomMonoBehaviour
         currentLevelDifficulty.walkSpeedFactor = 1f;
         currentLevelDifficulty.damageFactor = 1f;
         currentLevelDifficulty.coinFactor = 1f;
+        minuteSinceLevelLoad = 1;
         enemyWallBroken = false;
         barrelWallBroken = false;
 

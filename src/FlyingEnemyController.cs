@@ -34,8 +34,7 @@ public class FlyingEnemyController : EnemyControllerBase
 
     void Start()
     {
-        // The walk speed is applied through SetWalkSpeed first and then again through
-        // SetMoveSpeed, so both the fly speed and the animator's move speed end up at 1.5.
+        // SetWalkSpeed sets the fly speed and SetMoveSpeed the animator's move speed, both 1.5.
         currentWalkSpeed = 1.5f;
         this.enemyAnimator.WalkSpeed = 1.4f;
         SetWalkSpeed(currentWalkSpeed);
@@ -48,15 +47,13 @@ public class FlyingEnemyController : EnemyControllerBase
 
     /// <summary>
     /// Targeting, facing and platform checks run only every fifth frame to keep the per-frame cost
-    /// low; the death check runs every frame.
+    /// low; burning and the death check run every frame.
     /// </summary>
     void Update()
     {
         if (Time.frameCount % 5 == 0)
         {
             CheckTargetTransformIsAvaible();
-
-            if (this.isFireDamageOverTimeEnabled) this.ApplyFireDamage();
 
             // Facing follows the target only while not patrolling sideways, since MoveHorizontal
             // sets its own facing. The 0.1 dead zone stops flipping when the target is almost
@@ -110,6 +107,8 @@ public class FlyingEnemyController : EnemyControllerBase
                 MakeDecision();
             }
         }
+
+        if (this.isFireDamageOverTimeEnabled) this.ApplyFireDamage();
 
         if (enemyAnimator.IsDead && !deathEffect.isPlaying) OnDeathAnimationFinish();
     }
@@ -222,7 +221,6 @@ public class FlyingEnemyController : EnemyControllerBase
 
     protected override void SetMoveSpeed(float speed)
     {
-        this.flySpeed = speed;
         this.enemyAnimator.MoveSpeed = speed;
     }
 

@@ -121,9 +121,7 @@ public class GamePlayObserver : CustomMonoBehaviour
             var weaponInfo = playerStats.WeaponList.Find(weapon => weapon.weaponType == collectibleWeapon.throwableWeapon);
             if (weaponInfo == null)
             {
-                // A weapon type seen for the first time gets no element entry, so this pickup's
-                // element is not counted.
-                playerStats.WeaponList.Add(new WeaponInfo { weaponType = collectibleWeapon.throwableWeapon });
+                playerStats.WeaponList.Add(new WeaponInfo { weaponType = collectibleWeapon.throwableWeapon, WeaponELementTypeList = new List<WeaponElementType> { new WeaponElementType { element = collectibleWeapon.element, NumberOfCollected = 1 } } });
             }
             else
             {
@@ -144,9 +142,7 @@ public class GamePlayObserver : CustomMonoBehaviour
         }
         else
         {
-            // First weapon for this hero: its element is counted, but the weapon type is left at
-            // its default value.
-            WeaponInfo weaponInfo = new WeaponInfo();
+            WeaponInfo weaponInfo = new WeaponInfo { weaponType = collectibleWeapon.throwableWeapon };
             weaponInfo.WeaponELementTypeList = new List<WeaponElementType>();
             weaponInfo.WeaponELementTypeList.Add(new WeaponElementType { element = collectibleWeapon.element, NumberOfCollected = 1 });
             playerStats.WeaponList = new List<WeaponInfo>();
