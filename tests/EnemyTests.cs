@@ -21,9 +21,9 @@ public class EnemyTests
     }
 
     /// <summary>The hero walks off the light stone, so that what touches it is not the stone.</summary>
-    static PlayerController ToLevelOffTheStone(int world = 0)
+    static PlayerController ToLevelOffTheStone()
     {
-        var hero = Play.ToLevel(PlayableCharacter.Knight, world);
+        var hero = Play.ToLevel(PlayableCharacter.Knight);
         Play.Do("axis -1", "wait 0.3", "axis 0");
         return hero;
     }
@@ -62,16 +62,16 @@ public class EnemyTests
         {
             Engine.Run(55f - Time.timeSinceLevelLoad, 0.05f);
             float period = LevelManager.Instance.CurrentLevel.spawningFrequency, factor = Spawner.genericLevelFactor;
-            Func<(string name, Vector3, float, float, float, float), float> health = s => kinds.Single(k => k.enemy.name + "(Clone)" == s.name).health * factor;
-            int step = spawns.FindIndex(s => s.health > health(s) + 0.01f);
+            var health = kinds.ToDictionary(k => k.enemy.name + "(Clone)", k => k.health * factor);
+            int step = spawns.FindIndex(s => s.health > health[s.name] + 0.01f);
             Assert.InRange(spawns[step].time, 44.9f, 50.1f);
             Assert.InRange(spawns[1].time - spawns[0].time, period - 0.1f, period + 0.1f);
             Assert.InRange(spawns[step + 1].time - spawns[step].time, period - 0.6f, period - 0.4f);
-            Assert.All(spawns.Take(step), s => Assert.Equal(health(s), s.health, 3));
-            Assert.Equal(health(spawns[step]) * 1.2f, spawns[step].health, 3);
+            Assert.All(spawns.Take(step), s => Assert.Equal(health[s.name], s.health, 3));
+            Assert.Equal(health[spawns[step].name] * 1.2f, spawns[step].health, 3);
             Assert.Equal(1.15f * factor, spawns[step].speed, 4);
             // Level 1 of the world has its first kind only; level 2 unlocks the second.
-            Assert.Subset(new HashSet<string>(kinds.Take(level + 1).Select(k => k.enemy.name + "(Clone)")), new HashSet<string>(spawns.Select(s => s.name)));
+            Assert.Subset(new HashSet<string>(health.Keys.Take(level + 1)), new HashSet<string>(spawns.Select(s => s.name)));
             spawns.Clear();
             if (level == 0) NextLevel();
         }
