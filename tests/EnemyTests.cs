@@ -80,7 +80,7 @@ public class EnemyTests
         clear = false;
         foreach (Transform enemy in Enemies) Object.Destroy(enemy.gameObject);
         Engine.Frame(Program.FrameTime);
-        while (Enemies.childCount < 10) Object.Instantiate(kinds[0].enemy, new Vector3(3.5f, 2f), Quaternion.identity, Enemies);
+        while (Enemies.childCount < 10) Object.Instantiate(kinds[0].enemy, new Vector3(3.5f, 2f), Quaternion.identity, Enemies).SetActive(false);
         spawns.Clear();
         Engine.Run(8.5f, 0.05f);
         Assert.Empty(spawns);

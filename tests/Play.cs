@@ -25,6 +25,7 @@ public static class Play
     {
         SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         GameBuilder.Boot(SaveFolder, firstScene);
+        UnityEngine.Random.InitState(1);
     }
 
     /// <summary>Boots to the main menu, then starts a new game in the world with the hero.</summary>

@@ -3,7 +3,10 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random generator = new System.Random();
+        private static System.Random generator = new System.Random();
+
+        /// <summary>Starts the sequence again from the seed.</summary>
+        public static void InitState(int seed) => generator = new System.Random(seed);
 
         /// <summary>A float in [min, max], both ends included.</summary>
         public static float Range(float min, float max)
