@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool isPlaying { get { return true; } }
-
         public static void Quit()
         {
             Engine.QuitRequested = true;
@@ -50,7 +48,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Application.Log(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
@@ -68,8 +65,6 @@ namespace UnityEngine
         /// <summary>The labels shown by the last OnGUI.</summary>
         public static IReadOnlyList<string> Labels { get { return labels; } }
 
-        public static void Label(string text, params GUILayoutOption[] options) { labels.Add(text); }
+        public static void Label(string text) { labels.Add(text); }
     }
-
-    public class GUILayoutOption { }
 }

@@ -51,8 +51,6 @@ namespace UnityEngine
                 if (go != null) Engine.Sync(go);
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledValue && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -80,11 +78,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, null);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

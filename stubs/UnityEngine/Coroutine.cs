@@ -28,16 +28,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     /// <summary>Asked again each frame; the coroutine resumes once keepWaiting is false.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -69,7 +60,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

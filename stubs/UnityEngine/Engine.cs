@@ -285,7 +285,6 @@ namespace UnityEngine
                 co.yieldFrame = Time.frameCount;
                 co.fixedStep = fixedSteps;
                 if (y is WaitForSeconds w) co.resumeTime = Time.time + w.seconds;
-                if (y is WaitForSecondsRealtime r) co.resumeTime = Time.unscaledTime + r.seconds;
                 break;
             }
         }
@@ -296,7 +295,6 @@ namespace UnityEngine
             switch (co.wait)
             {
                 case WaitForSeconds _: return Time.time >= co.resumeTime - 1e-5f;
-                case WaitForSecondsRealtime _: return Time.unscaledTime >= co.resumeTime - 1e-5f;
                 case WaitForFixedUpdate _: return fixedSteps > co.fixedStep;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;

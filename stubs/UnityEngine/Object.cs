@@ -99,13 +99,7 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new()
-        {
-            return new T();
-        }
-    }
+    public class ScriptableObject : Object { }
 
     public class UnityException : Exception
     {

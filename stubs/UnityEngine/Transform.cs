@@ -63,15 +63,8 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -91,11 +84,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
         }
 
         public void SetParent(Transform p)
@@ -122,15 +110,6 @@ namespace UnityEngine
             Engine.Sync(gameObject);
         }
 
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-
-        public void SetAsLastSibling()
-        {
-            if (parentValue == null) return;
-            parentValue.children.Remove(this);
-            parentValue.children.Add(this);
-        }
-
         internal void CopyFrom(Transform t)
         {
             gameObject = t.gameObject;
@@ -148,11 +127,6 @@ namespace UnityEngine
     {
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
 
         public Rect rect
         {
