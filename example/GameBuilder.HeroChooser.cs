@@ -10,7 +10,6 @@ using UnityEngine.UI;
 
 public static partial class GameBuilder
 {
-
     static GameObject WorldMapPanel(Transform parent)
     {
         var panel = Obj("WorldMap", parent, false);

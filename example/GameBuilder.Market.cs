@@ -26,7 +26,6 @@ public static partial class GameBuilder
         return list;
     }
 
-
     static List<GenericInventoryItem> ItemPriceTable()
     {
         var list = new List<GenericInventoryItem>
@@ -38,7 +37,6 @@ public static partial class GameBuilder
         list.ForEach(x => x.icons = Icons());
         return list;
     }
-
 
     /// <summary>The market: the three slots, the tabs, the coins, the popup and Back.</summary>
     static GameObject MarketPanel(Transform parent)

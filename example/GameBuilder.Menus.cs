@@ -20,7 +20,6 @@ public static partial class GameBuilder
         return text;
     }
 
-
     static GameObject MainMenuPanel(Transform parent)
     {
         var panel = Obj("MainMenu", parent, false);
@@ -39,7 +38,6 @@ public static partial class GameBuilder
         return panel;
     }
 
-
     static GameObject InGameMenuPanel(Transform parent)
     {
         var panel = Obj("InGameMenu", parent, false);
@@ -56,7 +54,6 @@ public static partial class GameBuilder
         return panel;
     }
 
-
     static void PromptDialog(Transform canvas)
     {
         var go = Obj("PromptDialog", canvas);
@@ -71,7 +68,6 @@ public static partial class GameBuilder
         prompt.negativeButtonText = Add<TextMeshProUGUI>("NegativeText", prompt.negativeButton.transform);
         prompt.informationButtonText = Add<TextMeshProUGUI>("InformationText", prompt.informationButton.transform);
     }
-
 
     /// <summary>The volume sliders in percent, the tutorial switch (0 Off, 1 On) and the Back button.</summary>
     static GameObject OptionsPanel(Transform parent)

@@ -219,13 +219,13 @@ namespace UnityEngine
         internal static object Call(Component c, string message, object arg = null, bool sendArg = false)
         {
             var type = c.GetType();
-            MethodInfo m = null;
-            if (sendArg) m = Find(type, message, 1);
+            MethodInfo m = sendArg ? Find(type, message, 1) : null;
+            object[] args = m != null ? new[] { arg } : null;
             if (m == null) m = Find(type, message, 0);
             if (m == null) return null;
             try
             {
-                return m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
+                return m.Invoke(c, args);
             }
             catch (TargetInvocationException e)
             {
