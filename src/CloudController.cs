@@ -53,8 +53,10 @@ public class CloudController : CustomMonoBehaviour
             yield return WaitForSecondsCoroutine(thunderChargeDuration);
 
             SoundFxManager.Instance.PlayThunderBoltHit();
-            StartCoroutine(ThunderEffectController.Instance.ThunderCoroutine());
-            StartCoroutine(ThunderBoltEffectController.Instance.ThunderBoltEffectCoroutine());
+            // The flash and the bolt run on their own controllers, so that they end even when the
+            // cloud is destroyed meanwhile.
+            ThunderEffectController.Instance.StartCoroutine(ThunderEffectController.Instance.ThunderCoroutine());
+            ThunderBoltEffectController.Instance.StartCoroutine(ThunderBoltEffectController.Instance.ThunderBoltEffectCoroutine());
         }
     }
 }

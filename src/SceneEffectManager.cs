@@ -55,7 +55,7 @@ public class SceneEffectManager : CustomMonoBehaviour
             System.Array.ForEach(gameObjects, delegate(GameObject cloud)
             {
                 // A tagged object without a CloudController adds null, which SetCloudsActiveState
-                // would then dereference.
+                // skips.
                 cloudControllerList.Add(cloud.GetComponent<CloudController>());
             });
         }
@@ -76,6 +76,10 @@ public class SceneEffectManager : CustomMonoBehaviour
         }
 
         SetCloudsActiveState(true);
+
+        // The level's background manager spawns its clouds in its Start, after the level has
+        // started the effects, so they are looked for a frame later.
+        StartCoroutine(RunDelayedCoroutine(0f, GetCloudsInLevel));
     }
 
     public void Stop(bool startTheRainInstantlyOnNextPlay = false)
@@ -102,7 +106,8 @@ public class SceneEffectManager : CustomMonoBehaviour
         {
             cloudControllerList.ForEach(delegate(CloudController cloudController)
             {
-                if(cloudController.gameObject.activeSelf != state)
+                // Skips clouds that a level end or game over has destroyed.
+                if(cloudController && cloudController.gameObject.activeSelf != state)
                 {
                     cloudController.gameObject.SetActive(state);
                 }

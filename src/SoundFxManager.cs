@@ -57,11 +57,9 @@ public class SoundFxManager : CustomMonoBehaviour
         audioSource.PlayOneShot(audioClips.playerThrow, volumeScale);
     }
 
-    /// <summary>
-    /// The quieter default of 0.2 is kept for callers even though the method plays nothing.
-    /// </summary>
     public void PlayPlayerJump(float volumeScale = 0.2f)
 	{
+        audioSource.PlayOneShot(audioClips.playerJump, volumeScale);
 	}
 
     public void PlayPlayerLevelUp(float volumeScale = 1f)
@@ -153,6 +151,7 @@ public class SoundFxManager : CustomMonoBehaviour
 
     public void PlayLightStoneGetDamage(float volumeScale = 1f)
     {
+        audioSource.PlayOneShot(audioClips.lightStoneGetDamage, volumeScale);
     }
 
     // Weapon:
@@ -169,6 +168,7 @@ public class SoundFxManager : CustomMonoBehaviour
 
     public void PlayThrowableWeaponSalto(float volumeScale = 1f)
     {
+        audioSource.PlayOneShot(audioClips.throwableWeaponSalto, volumeScale);
     }
 
     public void PlayBreakableBreak(float volumeScale = 1f)

@@ -1,7 +1,5 @@
-using Action = System.Action;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -142,19 +140,27 @@ public class EffectsTests
     }
 
     [Fact]
-    public void TheCloudsInALevelAreSwitchedOffByStopAndOnByPlay()
+    public void AWorld3LevelsCloudIsSwitchedOffByStopAndOnByPlayAndItsThunderEndsWithoutIt()
     {
-        // No built level holds a cloud when it loads (W3 spawns its own later), so this one is given one.
         Play.ToMainMenu();
-        var cloud = LevelManager.Instance.worldList[2].backgroundManagerPrefab.GetComponent<BackgroundManagerControllerW3>().cloudPrefab;
-        var build = (Action)typeof(GameBuilder).GetMethod("BuildLevelTemplate", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate(typeof(Action));
-        Engine.RegisterScene(Level.LevelTemplate.ToString(), () => { build(); Object.Instantiate(cloud); });
-        Play.NewGame(PlayableCharacter.Ranger);
+        // With this seed the level's background manager spawns a cloud.
+        Random.InitState(1);
+        Play.NewGame(PlayableCharacter.Ranger, world: 2);
+        var cloud = CloudController.Instance;
         var effects = SceneEffectManager.Instance;
         effects.Stop();
-        Assert.False(CloudController.Instance.gameObject.activeSelf);
+        Assert.False(cloud.gameObject.activeSelf);
         effects.Play();
-        Assert.True(CloudController.Instance.gameObject.activeSelf);
+        Assert.True(cloud.gameObject.activeSelf);
+
+        // A game over destroys the cloud in the middle of the flash; the flash and the bolt still end.
+        var flash = FadeBackgroundEffectController.Instance.GetComponent<Image>();
+        var bolt = ThunderBoltEffectController.Instance.GetComponent<SpriteRenderer>();
+        Play.Until(() => bolt.enabled, 17f);
+        Object.Destroy(cloud.gameObject);
+        Play.Do("wait 0.5");
+        Assert.Equal((false, new Color(0, 0, 0, 0), false), (flash.enabled, flash.color, bolt.enabled));
+        effects.Stop();
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -217,6 +217,7 @@ public class EnemyTests
         Assert.InRange(Vector2.Distance(flyer.transform.position, stone.transform.position), 0f, 3f);
         Play.Until(() => !flyer, 3f);
         Assert.InRange(stone.health, 0f, stoneHealth - 7f);
+        Assert.Equal(SoundFxManager.Instance.audioClips.lightStoneGetDamage, SoundFxManager.Instance.audioSource.LastOneShot);
         Assert.Empty(Engine.Exceptions);
     }
 

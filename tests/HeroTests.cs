@@ -75,7 +75,10 @@ public class HeroTests
         Assert.False(hero.GetComponent<Animator>().GetBool("IsWalking"));
 
         float floor = hero.transform.position.y;
-        Play.Do("hold Jump", "release Jump", "wait 0.1");
+        var sfx = SoundFxManager.Instance;
+        Play.Do("hold Jump", "release Jump");
+        Assert.Equal((sfx.audioClips.playerJump, 0.2f), (sfx.audioSource.LastOneShot, sfx.audioSource.LastOneShotVolume));
+        Play.Do("wait 0.1");
         Assert.False(platform.IsGrounded);
         Assert.True(hero.transform.position.y > floor + 1f);
         float rising = body.velocity.y;
@@ -137,6 +140,7 @@ public class HeroTests
 
         Play.Do("tap QuickSlot2", "press Throw");
         Assert.Equal(1, Thrown());
+        Assert.Equal(SoundFxManager.Instance.audioClips.throwableWeaponSalto, SoundFxManager.Instance.audioSource.LastOneShot);
         Assert.Equal(1, hero.currentThrowableWeapon.Quantity);
         float damage = 100f * (1f + 0.1f * hero.CharacterAttributes.Damage);
         Assert.InRange(Hit(enemy), damage, damage + 1f);
