@@ -136,6 +136,7 @@ public class TutorialController : CustomMonoBehaviour {
                 ScreenGaugesController.Instance.pauseButton.GetComponent<TouchButton>().ButtonDownEvent += OnPauseButtonDown;
                 continueButton.ButtonDownEvent += OnContinueButton;
                 okButton.ButtonDownEvent += OnOkButtonClicked;
+                skipButton.ButtonDownEvent += OnSkipButtonClicked;
             }, false));
         }
     }
@@ -168,6 +169,7 @@ public class TutorialController : CustomMonoBehaviour {
                 break;
             case TutorialState.SpecialPower:
                 if(rePlayer.GetButtonDown("SpecialPower")) {
+                    tutorialState = TutorialState.Delay;
                     clickHand.SetActive(false);
                     OnSpecialPowerAction(TutorialState.SpecialAttack);
                 }
@@ -184,6 +186,7 @@ public class TutorialController : CustomMonoBehaviour {
                 // Uses button-up rather than down, so the release of the press that closed the
                 // previous wait moves the flow on.
                 if(rePlayer.GetButtonUp("HealLightStone")) {
+                    tutorialState = TutorialState.Delay;
                     OnHealLightStone(TutorialState.Finished);
                 }
                 break;
@@ -272,7 +275,11 @@ public class TutorialController : CustomMonoBehaviour {
     private void OnWeaponItemSelected(GaugeInventorySlotItemController slot) {
         if(tutorialState == TutorialState.WeaponSlotSelect) {
             okButtonClicked = true;
-            SlotClicked(TutorialState.Throw);
+            tutorialState = TutorialState.Delay;
+            // Shows the next message once this click has ended the weapon slot's wait.
+            StartCoroutine(RunDelayedCoroutine(0.1f, () => {
+                SlotClicked(TutorialState.Throw);
+            }, false));
         }
     }
 
@@ -456,6 +463,10 @@ public class TutorialController : CustomMonoBehaviour {
         okButtonClicked = true;
     }
 
+    private void OnSkipButtonClicked() {
+        Clear(true);
+    }
+
     private void ShowMessage(string message) {
         Time.timeScale = 0;
         moveButtonsDisablerPanel.SetActive(true);
@@ -607,6 +618,7 @@ public class TutorialController : CustomMonoBehaviour {
         ScreenGaugesController.Instance.pauseButton.GetComponent<TouchButton>().ButtonDownEvent -= OnPauseButtonDown;
         continueButton.ButtonDownEvent -= OnContinueButton;
         okButton.ButtonDownEvent -= OnOkButtonClicked;
+        skipButton.ButtonDownEvent -= OnSkipButtonClicked;
 
         if(GameManager.Instance.PlayerInfo != null && GameManager.Instance.PlayerInfo.PlayerController) {
             GameManager.Instance.PlayerInfo.PlayerController.GaugeController.SetTutorialStatesForInventorySlots(false);

@@ -80,20 +80,21 @@ public class TutorialTests
         Play.Do("tap Cheats");
         Shows("Tap Weapon Slot.", "tap OkButton", "wait 0.3");
         Assert.False(Tutorial.weaponSlotTouchRegionDisabler.activeSelf);
-        Shows("Tap Throw Button.", "tap QuickSlot1");
+        // Each prompt closes on the action it asks for, and the next one shows.
+        Shows(null, "tap QuickSlot1");
         Assert.Equal(WeaponItemType.Sword, Hero.currentThrowableWeapon.weaponType);
-        Shows("Tap Item Slot.\n(Shield Orb)", "press Throw", "wait 1.2");
+        Shows("Tap Throw Button.", "wait 0.2");
+        Shows(null, "press Throw");
+        Shows("Tap Item Slot.\n(Shield Orb)", "wait 1.2");
         Shows("Kill Enemies and Collect Souls.", "tap QuickSlot3", "wait 1.2");
         Assert.True(Hero.invulnerabilityController.IsInvulnerabilityActive);
 
         Play.Do("tap OkButton");
         Assert.True(KillUntil("Tap Special Power Button.") > 0);
-        Shows("Tap Primary Special Attack Button.", "press SpecialPower", "wait 0.6");
+        // A second press or release while a step's next prompt is pending does not run its chain again.
+        Shows("Tap Primary Special Attack Button.", "press SpecialPower", "press SpecialPower", "wait 0.6");
         Shows("Tap Secondary Special Attack Button.", "press Attack", "wait 2.1");
-        // A click ends the oldest wait still open (the weapon slot's never ends its own): the throw
-        // ends the attack's, and OK this one.
-        Shows(null, "press Throw");
-        Shows("Kill Enemies and Collect Souls.", "tap OkButton", "wait 2.1");
+        Shows("Kill Enemies and Collect Souls.", "press Throw", "wait 2.1");
         Play.Do("tap OkButton");
         Assert.Equal(0, KillUntil("Now.. Feed the Crystal."));
 
@@ -101,7 +102,7 @@ public class TutorialTests
         // The level-up of the last kill comes after the message when its soul came first.
         if (Hero.IsLevelingUp) { PickAnAttribute(); Play.Do("press HealLightStone"); }
         Assert.Equal(2, Hero.PlayerExpInfo.Level);
-        Shows("If you have no souls left, you can tap again to feed the Crytal with your health.");
+        Shows("If you have no souls left, you can tap again to feed the Crytal with your health.", "hold HealLightStone", "release HealLightStone");
         Shows("When timer reachs zero, Reaper gets spawned! You must fill the Crystal before time runs out.", "tap OkButton", "wait 0.2");
         Shows("If one of the Crystals in the level gets totally corrupted, game will be over.", "tap OkButton", "wait 0.2");
         Shows("Congratulations... Now.. You are ready to fight! \n\nYou can turn on Tutorial again via Options menu.", "tap OkButton", "wait 0.2");
@@ -113,6 +114,21 @@ public class TutorialTests
 
         Play.ToMainMenu(Play.SaveFolder);
         Assert.True(GamePlayObserver.Instance.IsTutorialPlayed);
+    }
+
+    [Fact]
+    public void SkipEndsTheTutorialAsPlayed()
+    {
+        ToFreeItems();
+        Play.Do("tap SkipButton", "wait 1");
+        Assert.Empty(Shown);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.All(Hero.GaugeController.gaugeSlotItemControllers, s => Assert.Null(s.InventorySlot.InventoryItem));
+
+        Play.ToMainMenu(Play.SaveFolder);
+        NewGame();
+        Shows(null, "wait 2");
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
