@@ -31,6 +31,6 @@ public class InGameMenuController : CustomMonoBehaviour
     public void OnMainMenuButtonPressed()
     {
         // Asks first because leaving for the main menu ends the current session.
-        PromptDialogController.Instance.Show("This will end current session! Are you sure?", DialogType.Question, "YES", "NO", "OK", () => GameManager.Instance.GotoMainMenu());
+        PromptDialogController.Instance.Show("This will end current session! Are you sure?", DialogType.Question, "YES", "NO", "OK", () => GameManager.Instance.GotoMainMenu(), GetComponent<MenuController>().AllowChoice);
     }
 }

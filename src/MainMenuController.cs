@@ -32,6 +32,6 @@ public class MainMenuController : CustomMonoBehaviour
 
     public void OnQuitTapped()
     {
-        PromptDialogController.Instance.Show("You are leaving the game!\nAre you sure?", DialogType.Question, "YES", "NO", "OK", () => Application.Quit());
+        PromptDialogController.Instance.Show("You are leaving the game!\nAre you sure?", DialogType.Question, "YES", "NO", "OK", () => Application.Quit(), GetComponent<MenuController>().AllowChoice);
     }
 }

@@ -65,8 +65,8 @@ public class MenuController : CustomMonoBehaviour
 
     void Update()
     {
-        // Once an item is chosen, input is ignored until the menu is enabled again, so one press
-        // cannot fire twice.
+        // Once an item is chosen, input is ignored until the menu is enabled again or its prompt is
+        // declined, so one press cannot fire twice.
         if (!choiceSelected)
         {
             //Confirm:
@@ -173,6 +173,14 @@ public class MenuController : CustomMonoBehaviour
         {
             SetFocusedIndex(activeItemList.Length - 1);
         }
+    }
+
+    /// <summary>
+    /// Lets the menu choose again, for an item whose prompt was declined and left the panel shown.
+    /// </summary>
+    public void AllowChoice()
+    {
+        choiceSelected = false;
     }
 
     public void ContinueGame()

@@ -74,6 +74,7 @@ public class ScreenGaugesController : CustomMonoBehaviour
             switch (value)
             {
                 case GaugesStatus.MainMenu:
+                    pauseButton.SetActive(false);
                     mainMenu.SetActive(true);
                     playerGaugesController.statsPanelController.CancelRequest();
                     if (TouchItemStateController.Instance)

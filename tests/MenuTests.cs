@@ -29,12 +29,13 @@ public class MenuTests
         Play.Do("press UiCancel", "press UiDown", "press UiOk");
         Assert.Equal("You are leaving the game!\nAre you sure?", Prompt.message.text);
 
-        Play.Do("tap NegativeButton", "press UiOk");
+        // After NO the menu takes the keys again.
+        Play.Do("tap NegativeButton", "press UiUp", "press UiOk");
         Assert.False(Prompt.contentContainer.activeSelf);
-        Assert.True(Screen.mainMenu.activeSelf);
+        Assert.Equal(GaugesStatus.Options, Screen.GaugesStatus);
         Assert.False(Engine.QuitRequested);
         Assert.Empty(Engine.Exceptions);
-        Play.Do("press UiCancel");
+        Play.Do("press UiCancel", "press UiCancel");
         Assert.True(Engine.QuitRequested);
 
         Play.ToMainMenu();
@@ -91,13 +92,23 @@ public class MenuTests
         }
 
         Play.Do("press UiMenu", "press UiUp", "press UiOk");
-        Assert.Equal("This will end current session! Are you sure?", Prompt.message.text);
+        Play.Do("tap NegativeButton", "press UiOk");
+        Assert.Equal(("This will end current session! Are you sure?", true), (Prompt.message.text, Prompt.contentContainer.activeSelf));
         File.Delete(Path.Combine(Play.SaveFolder, "SaveData.dat"));
         Play.Do("tap PositiveButton");
         Play.Until(() => Screen.GaugesStatus == GaugesStatus.MainMenu && Engine.ActiveSceneName == "MainMenu", 5f);
         Assert.True(File.Exists(Path.Combine(Play.SaveFolder, "SaveData.dat")));
         Assert.False(hero);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheMainMenuAfterTheHerosDeathShowsNoPauseButton()
+    {
+        Play.ToLevel(PlayableCharacter.Knight).ApplyDamage(new DamageInfo { amount = 1000f });
+        Play.Do("wait 3.5", "touch");
+        Play.Until(() => Screen.GaugesStatus == GaugesStatus.MainMenu && Engine.ActiveSceneName == "MainMenu", 5f);
+        Assert.False(Screen.pauseButton.activeSelf);
     }
 
     [Fact]
