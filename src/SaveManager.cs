@@ -202,8 +202,6 @@ public static class SaveManager
         {
             Logger.LogError("Load", "NoData!");
 
-            // Neither callback runs on the recovery path, even when the backup loads, unlike
-            // LoadSettings and LoadCharacters.
             result = RestoreBackedUpGameSaveData();
 
             if (result == FileOperationResult.Succeed)
@@ -212,15 +210,18 @@ public static class SaveManager
                 if (result == FileOperationResult.Succeed)
                 {
                     OnScreenAlertController.Instance.Show("Backed up save data has been restored.", 2);
+                    if (succeedAction != null) succeedAction();
                 }
                 else
                 {
                     OnScreenAlertController.Instance.Show("Save data couldn't be restored.", 2);
+                    if (failedAction != null) failedAction();
                 }
             }
             else
             {
                 OnScreenAlertController.Instance.Show("Save data couldn't be restored.", 2);
+                if (failedAction != null) failedAction();
             }
         }
     }
@@ -430,8 +431,8 @@ public static class SaveManager
     #region Load / Save Characters
 
     /// <summary>
-    /// Results are appended to heroSaveDataInfoList without clearing it, so a retry after a partial
-    /// read can add duplicate entries.
+    /// Results are appended to heroSaveDataInfoList; the list is cleared before the retry, so a
+    /// partial first read leaves no duplicate entries.
     /// </summary>
     public static void LoadCharacters(PlayableCharacter[] playableCharacters, List<HeroSaveDataInfo> heroSaveDataInfoList, Action succeedAction = null, Action failedAction = null)
     {
@@ -451,6 +452,7 @@ public static class SaveManager
 
             if (result == FileOperationResult.Succeed)
             {
+                heroSaveDataInfoList.Clear();
                 result = LoadCharactersInternal(playableCharacters, heroSaveDataInfoList);
 
                 if (result == FileOperationResult.Succeed)
@@ -634,10 +636,8 @@ public static class SaveManager
         {
             if (File.Exists(backupPath))
             {
-                // The main file is deleted first because File.Copy without overwrite throws when
-                // the target exists.
-                File.Delete(savePath);
-                File.Copy(backupPath, savePath);
+                // Copies over the main file, so a copy that throws does not leave it deleted.
+                File.Copy(backupPath, savePath, true);
                 return FileOperationResult.Succeed;
             }
             else

@@ -145,11 +145,12 @@ public class TutorialController : CustomMonoBehaviour {
         Rewired.Player rePlayer = GameManager.Instance.PlayerInput;
         switch(tutorialState) {
             case TutorialState.Jump:
-                // Subscribes on every Jump press while in this state. OnGroundAction removes
-                // itself on the first landing, so extra presses before landing can add duplicate
-                // handlers.
+                // Subscribes on a Jump press while in this state. OnGroundAction removes itself on
+                // the first landing, and a handler added by an earlier press is dropped first, so
+                // extra presses before landing add no duplicate.
                 if(rePlayer.GetButtonDown("Jump")) {
                     var platformBehaviour = GameManager.Instance.PlayerInfo.PlayerController.PlatformBehaviour;
+                    platformBehaviour.GroundedAction -= OnGroundAction;
                     platformBehaviour.GroundedAction += OnGroundAction;
                 }
                 break;
@@ -548,7 +549,8 @@ public class TutorialController : CustomMonoBehaviour {
 
     /// <summary>
     /// Marks only souls spawned during the first kill-and-collect step, in red, 1.5 units above the
-    /// soul. The handler unsubscribes from the last spawned enemy either way.
+    /// soul. The handler unsubscribes from the last spawned enemy only when that enemy is the one
+    /// that died.
     /// </summary>
     private void OnSoulSpawned(TransferDeadParticleEffectController soul) {
         if(tutorialState == TutorialState.KillEnemyCollectSoul) {
@@ -563,7 +565,8 @@ public class TutorialController : CustomMonoBehaviour {
             // container.
             arrowInWorld.transform.parent = soul.transform.parent;
         }
-        enemyControl.SoulSpawned -= OnSoulSpawned;
+        if(enemyControl.enemyAnimator.IsDead)
+            enemyControl.SoulSpawned -= OnSoulSpawned;
     }
 
     private void OnReaperSpawned(BigReaperController reaper) {
@@ -656,11 +659,12 @@ public class TutorialController : CustomMonoBehaviour {
 
     /// <summary>
     /// Hides the tutorial during a level-up and records which children were visible, so
-    /// OnLevelUpEnd can restore exactly those. The list is never cleared, so objects from earlier
-    /// level-ups are shown again too.
+    /// OnLevelUpEnd can restore exactly those. The list is cleared first, so objects from earlier
+    /// level-ups are not shown again.
     /// </summary>
     private void OnLevelUpStart() {
         enabled = false;
+        tutorialActiveObjects.Clear();
         Transform[] children = gameObject.transform.GetChildren();
         for(var i = 0; i < children.Length; i++) {
             if(children[i].gameObject.activeInHierarchy) {

@@ -95,12 +95,18 @@ public class SaveManagerTests
         Restart();
         Assert.Equal(42, CurrencyManager.Instance.Coins);
         Assert.Equal("Backed up save data has been restored.", OnScreenAlertController.Instance.Message);
+        bool? loaded = null;
+        File.WriteAllText(Path.Combine(Play.SaveFolder, "SaveData.dat"), "corrupted");
+        SaveManager.Load(() => loaded = true, () => loaded = false);
+        Assert.True(loaded);
 
         File.WriteAllText(Path.Combine(Play.SaveFolder, "SaveData.dat"), "corrupted");
         File.Delete(Path.Combine(Play.SaveFolder, "SaveData.bkp"));
         Restart();
         Assert.Equal(0, CurrencyManager.Instance.Coins);
         Assert.Equal("Save data couldn't be restored.", OnScreenAlertController.Instance.Message);
+        SaveManager.Load(() => loaded = true, () => loaded = false);
+        Assert.False(loaded);
         Assert.Empty(Engine.Exceptions);
     }
 }

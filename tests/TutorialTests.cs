@@ -35,7 +35,8 @@ public class TutorialTests
         Assert.Contains(Tutorial.pauseTouchRegionDisabler, Shown);
         Assert.Contains(Tutorial.moveButtonsDisablerPanel, Shown);
 
-        Shows(null, "press Jump");
+        // A second press in the air starts no second wait for the attack.
+        Shows(null, "press Jump", "press Jump");
         Assert.Equal(1f, Time.timeScale);
         Shows("Tap Attack Button.", "wait 1");
         Assert.True(Tutorial.attackButton.gameObject.activeSelf);
