@@ -72,11 +72,12 @@ public class BigReaperController : EnemyControllerBase
             }
         }
 
-        if (this.lastCoroutine == null && this.targetTransform != null)
+        if (this.lastCoroutine == null && this.targetTransform != null && !this.enemyAnimator.IsDead)
         {
 
             // The reaper appears and starts chasing only once the shadow effect has played for its
-            // full main duration. lastCoroutine makes sure this happens only once.
+            // full main duration, and never once dead. lastCoroutine makes sure this happens only
+            // once.
             if (this.shadowEffect.time >= this.shadowEffect.main.duration)
             {
                 this.spriteRenderers[0].enabled = true;

@@ -155,10 +155,10 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
 
         enemyProperties.Health -= damageInfo.amount;
         if (enemyProperties.Health > 0f) {
-            // Stops a finished effect's coroutine before a new one starts; one still playing keeps
-            // running alongside the new one.
-            if (!iceEffect.isPlaying && freezeCoroutine != null) StopCoroutine(freezeCoroutine);
-            if (!fireEffect.isPlaying && burnCoroutine != null) StopCoroutine(burnCoroutine);
+            // A new hit of an element stops that element's running effect, so the new one lasts
+            // its full time.
+            if (damageInfo.element == Element.Ice && freezeCoroutine != null) StopCoroutine(freezeCoroutine);
+            if (damageInfo.element == Element.Fire && burnCoroutine != null) StopCoroutine(burnCoroutine);
 
             switch (damageInfo.element) {
                 case Element.Ice: { //Freeze

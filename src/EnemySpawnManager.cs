@@ -160,7 +160,7 @@ public class EnemySpawnManager : CustomMonoBehaviour
         if (currentLevelRankInfo.VictimList != null) GamePlayObserver.Instance.CurrentLevelRankInfo.VictimList.Clear();
 
         CollectSpawnPoints();
-        if (barrelExitPoints.Length > 0)
+        if (demolotionPointContainer != null && barrelExitPoints.Length > 0)
             wallDemolitionController.RemoveBarrelExitWalls();
 
         SetEnemiesWillSpawn();
@@ -176,11 +176,11 @@ public class EnemySpawnManager : CustomMonoBehaviour
     {
         if (spawnRegularlyCoroutine == null)
             spawnRegularlyCoroutine = StartCoroutine(SpawnRegularlyCoroutine());
-        // barrelSpawnPoints is assigned only inside the demolition-container branch of
-        // CollectSpawnPoints, so the barrel check below needs that container to exist.
+        // The wall and barrel points are assigned only inside the demolition-container branch of
+        // CollectSpawnPoints, so a level without that container spawns neither.
         if (demolotionPointContainer != null && spawnWallEnemyCoroutine == null)
             spawnWallEnemyCoroutine = StartCoroutine(SpawnWallEnemyCoroutine());
-        if (barrelSpawnPoints.Length > 0 && spawnBarrelCoroutine == null)
+        if (demolotionPointContainer != null && barrelSpawnPoints.Length > 0 && spawnBarrelCoroutine == null)
             spawnBarrelCoroutine = StartCoroutine(SpawnBarrelCoroutine());
         if (surpriseBoxSpawnPoints.Count > 0 && spawnSupriseCoroutine == null)
             spawnSupriseCoroutine = StartCoroutine(SpawnSupriseBoxCoroutine());

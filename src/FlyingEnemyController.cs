@@ -279,8 +279,7 @@ public class FlyingEnemyController : EnemyControllerBase
         {
             this.movingDirection = -1;
         }
-
-        if (isRightHit)
+        else if (isRightHit)
         {
             this.movingDirection = 1;
         }
@@ -292,8 +291,9 @@ public class FlyingEnemyController : EnemyControllerBase
         //sprite dir düzelt
         this.transform.localScale = new Vector3(this.movingDirection, 1, 1);
 
-        // The patrol aims 15 units ahead. On a side hit the goal is pulled back by 16 units. For
-        // example, x=0 moving +1 gives a goal of 15, which becomes -1 after one hit.
+        // The patrol aims 15 units ahead. A hit on the side it moves to pulls the goal back by 16
+        // units, 16 more when grounded, and turns it. For example, x=0 moving +1 gives a goal of
+        // 15, which becomes -17 after one hit on the ground.
         Vector3 movePosition = new Vector3(this.transform.position.x + 15 * movingDirection, this.transform.position.y, this.transform.position.z);
 
         while (this.state == FlyingState.MoveHorizontal)
@@ -302,8 +302,12 @@ public class FlyingEnemyController : EnemyControllerBase
             // 1.5 speed and a 0.02 step, that is 0.03 units per step.
             body.MovePosition(Vector2.MoveTowards(this.transform.position, movePosition, flySpeed * Time.fixedDeltaTime));
 
+            // The hit flags are updated only every fifth frame, so only a hit on the side it moves
+            // to turns it, once.
+            bool isFrontHit = movingDirection == 1 ? isRightHit : isLeftHit;
+
             // kenara gelince yön değiştir
-            if (isRightHit || isLeftHit)
+            if (isFrontHit)
             {
                 movePosition = new Vector3(movePosition.x - 16 * movingDirection, movePosition.y, movePosition.z);
 
@@ -313,7 +317,7 @@ public class FlyingEnemyController : EnemyControllerBase
             }
 
             //yere iniş
-            if (isRightHit || isLeftHit)
+            if (isFrontHit)
             {
                 if (isGrounded)
                 {
@@ -322,6 +326,7 @@ public class FlyingEnemyController : EnemyControllerBase
                     this.transform.localScale = new Vector3(-1 * movingDirection, 1, 1);
                 }
 
+                this.movingDirection = -movingDirection;
 
             }
 

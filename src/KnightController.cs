@@ -137,7 +137,7 @@ public class KnightController : PlayerController {
     }
 
     private void OnDestroy() {
-        swordWavePooler.Destroy();
+        swordWavePooler?.Destroy();
     }
 
     // Sword Attack Animation Event

@@ -475,8 +475,7 @@ public class LevelManager : CustomMonoBehaviour
                     bool left = x > containerMinX ? IsTileExistsAtPosition(x - 1, y) : true;
                     bool right = x < containerMaxX ? IsTileExistsAtPosition(x + 1, y) : true;
                     bool up = y < tileMapHeight - 1 ? IsTileExistsAtPosition(x, y + 1) : false;
-                    // Row 0 never counts as a tile below, since the check needs y > 1.
-                    bool down = y > 1 ? IsTileExistsAtPosition(x, y - 1) : false;
+                    bool down = y > 0 ? IsTileExistsAtPosition(x, y - 1) : false;
 
                     // Process the middle ground tiles:
                     tileData.rot90 = false;

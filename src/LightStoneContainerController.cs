@@ -139,9 +139,10 @@ public class LightStoneContainerController : CustomMonoBehaviour
             x.IsFullyCorrupted = false;
             if(!x.Collider.enabled)
             {
-                // Turns the feed collider back on, since it was disabled when the crystal fully
-                // corrupted.
+                // Turns the feed collider and the self decay back on, since both were stopped when
+                // the crystal fully corrupted.
                 x.Collider.enabled = true;
+                x.StartSelfCorruptionCoroutine();
             }
         });
     }

@@ -118,7 +118,7 @@ public class NecromancerController : PlayerController {
     }
 
     private void OnDestroy() {
-        burningSkullPooler.Destroy();
+        burningSkullPooler?.Destroy();
     }
 
     // Staff Attack Animation Event

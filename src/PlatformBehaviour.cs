@@ -15,8 +15,7 @@ public abstract class PlatformBehaviour : CustomMonoBehaviour
 
     private Vector2 additiveVelocity;
     /// <summary>
-    /// This value is multiplied by deltaTime twice, so the per-step decay is far smaller than 200
-    /// units per second.
+    /// The knockback velocity decays by 200 units per second.
     /// </summary>
     private float decelerationOfAdditiveVelocity = 200.0f;
     private float maxFallSpeed = 30.0f;
@@ -102,10 +101,10 @@ public abstract class PlatformBehaviour : CustomMonoBehaviour
         }
 
         float speedStep = decelerationOfAdditiveVelocity * Time.deltaTime;
-        // With deltaTime 0.02, the step is 4 and the actual reduction is 0.08 per step. Any
-        // magnitude at or below 4 snaps to zero.
+        // With deltaTime 0.02, the step is 4, taken off each step. Any magnitude at or below 4
+        // snaps to zero.
         if (additiveVelocity.magnitude > speedStep)
-            additiveVelocity -= speedStep * additiveVelocity.normalized * Time.deltaTime;
+            additiveVelocity -= speedStep * additiveVelocity.normalized;
         else
             additiveVelocity = Vector2.zero;
 

@@ -429,8 +429,7 @@ public abstract class PlayerController : CustomMonoBehaviour
 
             isSpeedBoostActive = true;
             SetMoveSpeed();
-            // The handle is kept so StopSpeedBoost can cancel the timer; the inventory boost below
-            // keeps no handle.
+            // The handle is kept so StopSpeedBoost can cancel the timer, as the inventory boost's.
             speedBoostDisablerCoroutine = StartCoroutine(RunDelayedCoroutine(10f, () => 
             {
                 isSpeedBoostActive = false;
@@ -529,12 +528,13 @@ public abstract class PlayerController : CustomMonoBehaviour
                         SetMoveSpeed();
                         // This boost lasts for the item's own coolDown instead of the fixed 10
                         // seconds used by the world pickup.
-                        StartCoroutine(RunDelayedCoroutine(
+                        speedBoostDisablerCoroutine = StartCoroutine(RunDelayedCoroutine(
                             genericInventoryItem.coolDown, 
                             () => 
                             {
                                 isSpeedBoostActive = false;
                                 SetMoveSpeed();
+                                speedBoostDisablerCoroutine = null;
                             }));
 
                         return true;
@@ -926,7 +926,7 @@ public abstract class PlayerController : CustomMonoBehaviour
         invulnerabilityController.Stop();
     }
     /// <summary>
-    /// Only clears the flag and timer; the move speed is not recomputed here.
+    /// Clears the flag and timer and sets the move speed back.
     /// </summary>
     public void StopSpeedBoost()
     {
@@ -936,6 +936,7 @@ public abstract class PlayerController : CustomMonoBehaviour
         }
 
         isSpeedBoostActive = false;
+        SetMoveSpeed();
     }
 
     protected virtual void OnSaluteAnimationFinished()

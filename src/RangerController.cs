@@ -111,8 +111,8 @@ public class RangerController : PlayerController {
             StopCoroutine(specialPowerCoroutine);
         }
 
-        // If the power ends mid-dash, shutdown waits until the dash finishes, so the dash state is
-        // not torn down early.
+        // If the power ends mid-dash or in the 0.5 s after it, shutdown waits until that ends, so
+        // the dash state is not torn down early.
         specialPowerCoroutine = StartCoroutine(DisableSpecialPowerCoroutine(() => {
             if (!isDashAttackActive) {
                 DisableSpecialPower();
@@ -158,7 +158,7 @@ public class RangerController : PlayerController {
     }
 
     private void OnDestroy() {
-        shurikenPooler.Destroy();
+        shurikenPooler?.Destroy();
     }
 
     // Animation Events:
@@ -224,9 +224,14 @@ public class RangerController : PlayerController {
         }
         reduceDamageForAWhileAfterDashAttackCoroutine = StartCoroutine(ReduceDamageForAWhileAfterDashAttackCoroutine());
 
-        // Further attacks stay blocked for another 0.5 s after the dash.
+        // Further attacks stay blocked for another 0.5 s after the dash; a shutdown deferred in
+        // that time ends the power here.
         yield return WaitForSecondsCoroutine(0.5f);
         isDashAttackActive = false;
+        if (forceDeactivateSpecialPower) {
+            forceDeactivateSpecialPower = false;
+            DisableSpecialPower();
+        }
     }
 
     private IEnumerator ReduceDamageForAWhileAfterDashAttackCoroutine() {

@@ -148,7 +148,7 @@ public class WarriorController : PlayerController
 
 	private void OnDestroy()
 	{
-		monsterProjectilePooler.Destroy();
+		monsterProjectilePooler?.Destroy();
 	}
 
 	private void OnAxeAttack()

@@ -166,7 +166,7 @@ public class WizardController : PlayerController
 
 	private void OnDestroy()
 	{
-		elementalBallPooler.Destroy();
+		elementalBallPooler?.Destroy();
 	}
 
 	private void OnStaffAttack()

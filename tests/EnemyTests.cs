@@ -218,6 +218,11 @@ public class EnemyTests
         Play.Until(() => !flyer, 3f);
         Assert.InRange(stone.health, 0f, stoneHealth - 7f);
         Assert.Equal(SoundFxManager.Instance.audioClips.lightStoneGetDamage, SoundFxManager.Instance.audioSource.LastOneShot);
+
+        // A flyer that lands on the floor by the left wall patrols away from the wall.
+        var patroller = Object.Instantiate(Spawner.worldInfos[0].enemyInfos[1].enemy, new Vector3(2.2f, 2f), Quaternion.identity);
+        Play.Do("wait 1.5");
+        Assert.InRange(patroller.transform.position.x, 3f, 5f);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -274,12 +279,19 @@ public class EnemyTests
         }
         Play.Do("wait 0.5");
         Assert.Equal(speed.Select(s => 0.7f * s), speeds());
+        // A second hit while slowed slows for a full second from then.
+        foreach (var enemy in enemies) enemy.ApplyDamage(new DamageInfo { amount = 30f, element = Element.Ice });
         Play.Do("wait 0.6");
+        Assert.Equal(speed.Select(s => 0.7f * s), speeds());
+        Play.Do("wait 0.5");
         Assert.Equal(speed, speeds());
 
+        // A second burn while burning lasts its full 2 s: 15 + 20 burnt.
+        foreach (var enemy in enemies) enemy.ApplyDamage(new DamageInfo { amount = 30f, element = Element.Fire });
+        Play.Do("wait 1.5");
         foreach (var enemy in enemies) enemy.ApplyDamage(new DamageInfo { amount = 30f, element = Element.Fire });
         Play.Do("wait 2.5");
-        Assert.All(enemies, e => Assert.Equal(1000f - 30f - 30f - 20f, e.enemyProperties.Health, 0));
+        Assert.All(enemies, e => Assert.Equal(1000f - 4 * 30f - 35f, e.enemyProperties.Health, 0));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -68,9 +68,9 @@ public class EngineTests
     {
         var host = NewHost();
         host.StartCoroutine(TimeHelper.SetTimeScale(0.25f, 0.05f));
-        Engine.Run(0.3f);
+        Engine.Run(0.1f);
         Assert.InRange(Time.timeScale, 0.26f, 0.99f);
-        Play.Until(() => Time.timeScale == 0.25f, 15f);
+        Play.Until(() => Time.timeScale == 0.25f, 1f);
     }
 
     [Fact]

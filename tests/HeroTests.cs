@@ -166,6 +166,8 @@ public class HeroTests
     public void SpecialPowerSpendsSoulFiresTheHerosProjectileLastsThenCoolsDown(PlayableCharacter character, string projectile, string action, float damagePerMagic)
     {
         var hero = Start(character);
+        // A second copy, as a scene that holds the hero brings, goes at once; the first keeps its pool.
+        hero.StartCoroutine(hero.RunDelayedCoroutine(0f, () => Object.Instantiate(hero.transform.parent.gameObject)));
         var touch = TouchItemStateController.Instance;
         var attackIcon = touch.attackButton.image.sprite;
         Play.Do("press SpecialPower");
@@ -210,6 +212,12 @@ public class HeroTests
         Assert.False(hero.AnimatorBase.IsSpecialPowerActive);
         Play.Do("wait " + hero.specialPowerProperties.coolDown, "press SpecialPower");
         Assert.True(hero.AnimatorBase.IsSpecialPowerActive);
+        if (character == PlayableCharacter.Ranger)
+        {
+            // The power runs out in the 0.5 s after a dash, while attacks are still held; it ends then.
+            Play.Do("wait " + (hero.specialPowerProperties.duration - 0.7f), "press Attack", "wait 1");
+            Assert.False(hero.AnimatorBase.IsSpecialPowerActive);
+        }
         Assert.Empty(Engine.Exceptions);
     }
 
