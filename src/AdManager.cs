@@ -59,10 +59,14 @@ public class AdManager : CustomMonoBehaviour
 
     private void Init()
     {
-        // The Android unit IDs are always used here, whatever the platform. The iOS fields are
-        // never read.
+        // Each platform requests its own unit IDs.
+#if UNITY_IOS
+        interstitialAdUnitID = iosUnitIdInterstitial;
+        rewardBasedVideoAdUnitID = iosUnitIdRewardVideo;
+#else
         interstitialAdUnitID = androidUnitIdInterstitial;
         rewardBasedVideoAdUnitID = androidUnitIdRewardVideo;
+#endif
         LoadInterstitialAd();
         InitRewardBasedVideoAd();
     }
@@ -72,6 +76,9 @@ public class AdManager : CustomMonoBehaviour
         // Handlers are detached from the old ad before it is replaced, so events from the
         // discarded object no longer reach this manager.
         RemoveInitInterstitialAdEvents();
+        // The replaced ad is destroyed, so its native resources are freed.
+        if (interstitialAd != null)
+            interstitialAd.Destroy();
 
         interstitialAd = new InterstitialAd(interstitialAdUnitID);
         interstitialAd.OnAdClosed += OnInterstitialAdClosed;

@@ -178,7 +178,9 @@ public class HeroSwitcherSystemController : CustomMonoBehaviour
 	{
 		heroInfoPanel.gameObject.SetActive(true);
 			
-		// Each activation clears the ready state and brings hero 0 back to the front.
+		// Each activation ignores input for a frame, clears the ready state and brings hero 0 back
+		// to the front.
+		firstFrameAfterActivate = true;
 		Reset();
 	}
 

@@ -211,9 +211,10 @@ public class ScreenGaugesController : CustomMonoBehaviour
         }
         else
         {
-            // The score panel ignores cancel, so it can only be left through its own buttons.
+            // The score panel ignores cancel, so it can only be left through its own buttons; the
+            // main menu has no screen to go back to (its own cancel quits).
             if (GameManager.Instance.PlayerInput.GetButtonDown("UiCancel")
-              && GaugesStatus != GaugesStatus.ScorePanel)
+              && GaugesStatus != GaugesStatus.ScorePanel && GaugesStatus != GaugesStatus.MainMenu)
             {
                 Back();
             }

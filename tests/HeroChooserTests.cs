@@ -139,6 +139,9 @@ public class HeroChooserTests
         Play.Do("press UiCancel", "release UiOk", "wait 1.5");
         Assert.Equal(GaugesStatus.WorldMap, Screen.GaugesStatus);
         Assert.Null(GameManager.Instance.PlayerInfo);
+        // Back in, the carousel again ignores its first frame's keys.
+        Play.Do("tap World1", "press UiOk");
+        Assert.False(Switcher.PlayerReady);
         Assert.Empty(Engine.Exceptions);
     }
 

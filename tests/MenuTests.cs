@@ -36,7 +36,7 @@ public class MenuTests
         Assert.False(Engine.QuitRequested);
         Assert.Empty(Engine.Exceptions);
         Play.Do("press UiCancel", "press UiCancel");
-        Assert.True(Engine.QuitRequested);
+        Assert.Equal((true, GaugesStatus.MainMenu), (Engine.QuitRequested, Screen.GaugesStatus));
 
         Play.ToMainMenu();
         Play.Do("press UiDown", "press UiOk");
