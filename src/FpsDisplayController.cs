@@ -49,9 +49,10 @@ public class FpsDisplayController : CustomMonoBehaviour
             }
             else
             {
-                // When full, the oldest sample is dropped and the current one is not added, so the
-                // queue alternates between 59 and 60 samples.
+                // When full, the oldest sample makes room for the current one, so the queue holds
+                // the 60 latest.
                 queue.Dequeue();
+                queue.Enqueue(currentFps);
             }
 
             fpsText = queue.Average().ToString("F1");

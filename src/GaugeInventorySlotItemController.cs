@@ -38,9 +38,11 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
         {
             if (inventorySlot != null)
             {
-                // Unhooks the old slot first so a replaced slot no longer repaints this
-                // controller.
+                // Unhooks the old slot and its item first so neither repaints this controller any
+                // more, and a refresh of the same slot subscribes only once.
                 inventorySlot.UpdatedAction = (Action)Delegate.Remove(inventorySlot.UpdatedAction, new Action(OnInventorySlotUpdated));
+                if (inventorySlot.InventoryItem != null)
+                    inventorySlot.InventoryItem.QuantityChangedAction = (Action)Delegate.Remove(inventorySlot.InventoryItem.QuantityChangedAction, new Action(OnQuantityChanged));
             }
             inventorySlot = value;
             // Refreshes before subscribing, so the new slot is dereferenced immediately and a null
@@ -229,8 +231,8 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
     }
 
     /// <summary>
-    /// Runs on every slot change and adds another OnQuantityChanged subscription to the item each
-    /// time, without removing earlier ones.
+    /// Runs on every slot change and subscribes OnQuantityChanged to the slot's item; the
+    /// InventorySlot setter and the slot's item setter take it off again.
     /// </summary>
     private void OnInventorySlotUpdated()
     {

@@ -13,6 +13,7 @@ public class OnScreenAlertController : CustomMonoBehaviour
 
 	private Image panel;
 	private Text message;
+	private Coroutine hideCoroutine;
 
 	public static OnScreenAlertController Instance
 	{
@@ -51,6 +52,8 @@ public class OnScreenAlertController : CustomMonoBehaviour
 	{
 		message.text = text;
 		IsVisible = true;
+		// Only the latest alert's timer hides it; an earlier timer still runs its hideAction.
+		hideCoroutine = null;
 
 		// A timed alert locks every player's input until it hides; with a zero duration it stays
 		// until Hide is called and input is not touched.
@@ -58,12 +61,16 @@ public class OnScreenAlertController : CustomMonoBehaviour
 		{
 			SetInputState(false);
 
-			StartCoroutine(RunDelayedCoroutine(duration, () => 
+			Coroutine timer = null;
+			timer = hideCoroutine = StartCoroutine(RunDelayedCoroutine(duration, () => 
 			{
-				Hide();
+				if (timer == hideCoroutine)
+					Hide();
 				if (hideAction != null)
 					hideAction();
-				SetInputState(true);
+				// The input stays locked while a later timed alert is pending.
+				if (hideCoroutine == null || timer == hideCoroutine)
+					SetInputState(true);
 			}));
 		}
 	}

@@ -15,6 +15,7 @@ public class OnScreenMessageController : CustomMonoBehaviour
 
 	private TextMeshProUGUI message;
 	private Coroutine animateTextCoroutine;
+	private Coroutine hideCoroutine;
 
 	public static OnScreenMessageController Instance
 	{
@@ -50,6 +51,9 @@ public class OnScreenMessageController : CustomMonoBehaviour
 	{
 		if (animateTextCoroutine != null)
 			StopCoroutine(animateTextCoroutine);
+		// An earlier message's timer would hide this one.
+		if (hideCoroutine != null)
+			StopCoroutine(hideCoroutine);
 
 		message.text = text;
 		disablerImage.gameObject.SetActive(darkenBackground);
@@ -57,8 +61,7 @@ public class OnScreenMessageController : CustomMonoBehaviour
 
 		if (duration > 0)
 		{
-			// The delayed Hide is not tracked, so an earlier timer can hide a message shown later.
-			StartCoroutine(RunDelayedCoroutine(duration, Hide));
+			hideCoroutine = StartCoroutine(RunDelayedCoroutine(duration, Hide));
 		}
 	}
 	
@@ -66,12 +69,14 @@ public class OnScreenMessageController : CustomMonoBehaviour
 	{
 		if (animateTextCoroutine != null)
 			StopCoroutine(animateTextCoroutine);
+		if (hideCoroutine != null)
+			StopCoroutine(hideCoroutine);
 
 		animateTextCoroutine = StartCoroutine(AnimateTextCoroutine(texts, animInterval));
 
 		if (duration > 0)
 		{
-			StartCoroutine(RunDelayedCoroutine(duration, Hide));
+			hideCoroutine = StartCoroutine(RunDelayedCoroutine(duration, Hide));
 		}
 	}
 

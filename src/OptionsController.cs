@@ -61,20 +61,23 @@ public class OptionsController : CustomMonoBehaviour
 	public void OnTutorialSliderValueChanged()
 	{
 		// A value of 1 means the tutorial will be replayed, so IsTutorialPlayed is cleared; a
-		// value of 0 marks it as played.
+		// value of 0 marks it as played. The setup in OnEnable only shows the value.
 		if (tutorialSlider.value > 0)
 		{
 			tutorialSliderValueText.text = "On";
 			tutorialSliderFillRect.SetActive(true);
-			GamePlayObserver.Instance.IsTutorialPlayed = false;
+			if (isInitialized)
+			{
+				GamePlayObserver.Instance.IsTutorialPlayed = false;
 
-			PromptDialogController.Instance.Show("Tutorial can only be played at start of the first level of the first world.", DialogType.Information, "YES", "NO", "OK");
+				PromptDialogController.Instance.Show("Tutorial can only be played at start of the first level of the first world.", DialogType.Information, "YES", "NO", "OK");
+			}
 		}
 		else
 		{
 			tutorialSliderValueText.text = "Off";
 			tutorialSliderFillRect.SetActive(false);
-			GamePlayObserver.Instance.IsTutorialPlayed = true;
+			if (isInitialized) GamePlayObserver.Instance.IsTutorialPlayed = true;
 		}
 	}
 

@@ -140,6 +140,9 @@ public class SoundTrackManager : CustomMonoBehaviour
 	void PlayTheme(AudioClip audioClip)
 	{
         lastLevelSoundTrackName = audioClip.name;
+        // A menu or credits theme is no main theme, so no later cross-fade saves its position.
+        IsMainThemePlaying = false;
+        wasMainThemePlaying = false;
 
 		StopAllCoroutines();
 		StartCoroutine(CrossFadeCoroutine(audioClip, 1, 1, 0));
@@ -172,6 +175,12 @@ public class SoundTrackManager : CustomMonoBehaviour
                 StopCoroutine(sendToBakcgroundCoroutine);
             }
 
+            // A foreground fade still running would fight this one over the volume.
+            if(sendToForegroundCoroutine != null)
+            {
+                StopCoroutine(sendToForegroundCoroutine);
+            }
+
             // Lowers the volume from 1 to 0.5 over 0.25 seconds; the isForeground flag keeps
             // repeated calls from stacking.
             sendToBakcgroundCoroutine = StartCoroutine(LerpCoroutine((t) =>
@@ -190,6 +199,11 @@ public class SoundTrackManager : CustomMonoBehaviour
             if(sendToForegroundCoroutine != null)
             {
                 StopCoroutine(sendToForegroundCoroutine);
+            }
+
+            if(sendToBakcgroundCoroutine != null)
+            {
+                StopCoroutine(sendToBakcgroundCoroutine);
             }
 
             // Raises the volume from 0.5 back to 1 over 0.25 seconds.

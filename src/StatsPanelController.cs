@@ -56,6 +56,9 @@ public class StatsPanelController : CustomMonoBehaviour
             };
 
             buttonController.attributeButton.interactable = true;
+            // A pick cut short by CancelRequest leaves its text popped; each opening starts at
+            // the default size.
+            buttonController.attributeText.fontSize = FONT_SIZE_DEFAULT;
         });
     }
 
