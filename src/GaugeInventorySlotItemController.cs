@@ -40,15 +40,15 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
             {
                 // Unhooks the old slot and its item first so neither repaints this controller any
                 // more, and a refresh of the same slot subscribes only once.
-                inventorySlot.UpdatedAction = (Action)Delegate.Remove(inventorySlot.UpdatedAction, new Action(OnInventorySlotUpdated));
+                inventorySlot.UpdatedAction -= OnInventorySlotUpdated;
                 if (inventorySlot.InventoryItem != null)
-                    inventorySlot.InventoryItem.QuantityChangedAction = (Action)Delegate.Remove(inventorySlot.InventoryItem.QuantityChangedAction, new Action(OnQuantityChanged));
+                    inventorySlot.InventoryItem.QuantityChangedAction -= OnQuantityChanged;
             }
             inventorySlot = value;
             // Refreshes before subscribing, so the new slot is dereferenced immediately and a null
             // value throws here.
             OnInventorySlotUpdated();
-            inventorySlot.UpdatedAction = (Action)Delegate.Combine(inventorySlot.UpdatedAction, new Action(OnInventorySlotUpdated));
+            inventorySlot.UpdatedAction += OnInventorySlotUpdated;
         }
     }
 
@@ -245,7 +245,7 @@ public class GaugeInventorySlotItemController : CustomMonoBehaviour
 
             if (playerGaugesContoller)
             {
-                inventorySlot.InventoryItem.QuantityChangedAction = (Action)Delegate.Combine(inventorySlot.InventoryItem.QuantityChangedAction, new Action(OnQuantityChanged));
+                inventorySlot.InventoryItem.QuantityChangedAction += OnQuantityChanged;
             }
         }
         else
