@@ -43,21 +43,20 @@ public class TextThrower : CustomMonoBehaviour
     /// <param name="parent">Parent transform for the text (if any parent)</param>
     public void Throw(Vector2 position, string text, Color color, float size = 1, float lifetime = 0.5f, Transform parent = null)
     {
-        // This local hides the static instance field for the rest of the method.
-        var instance = Instantiate(throwableText);
-        instance.transform.position = position;
+        var textObject = Instantiate(throwableText);
+        textObject.transform.position = position;
         if (parent)
         {
             // worldPositionStays=true keeps the position just set after reparenting.
-            instance.transform.SetParent(parent, true);
+            textObject.transform.SetParent(parent, true);
         }
-        var textMesh = instance.GetComponent<TextMesh>();
+        var textMesh = textObject.GetComponent<TextMesh>();
         textMesh.text = text;
         textMesh.color = color;
         textMesh.characterSize = size;
         // Each velocity component is taken between the matching components of the two bounds, so
         // the text flies in a random direction within that box.
-        instance.GetComponent<Rigidbody2D>().velocity = new Vector2(Random.Range(startVelocityBetween1.x, startVelocityBetween2.x), Random.Range(startVelocityBetween1.y, startVelocityBetween2.y));
+        textObject.GetComponent<Rigidbody2D>().velocity = new Vector2(Random.Range(startVelocityBetween1.x, startVelocityBetween2.x), Random.Range(startVelocityBetween1.y, startVelocityBetween2.y));
 
         // Half of the lifetime is spent fully visible and half fading. For example, 0.5 s gives
         // 0.25 s shown and 0.25 s fade.
