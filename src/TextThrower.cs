@@ -77,9 +77,7 @@ public class TextThrower : CustomMonoBehaviour
                     }
                 };
 
-        float fadeoutDurationStored = fadeoutDuration;
-
-        yield return LerpCoroutine(lerpAction, null, null, fadeoutDurationStored);
+        yield return LerpCoroutine(lerpAction, null, null, fadeoutDuration);
 
         if (text)
         {
