@@ -229,9 +229,9 @@ public class EndGameController : CustomMonoBehaviour
 		// Stored so both normal completion and a skip exit can put the text back for the next
 		// playthrough.
 		creditsStartPosition = creditsText.transform.position;
-		// Travel is the text height plus a 270 unit margin, scaled by the canvas scale to world
+		// Travel is the text height plus the screen height, scaled by the canvas scale to world
 		// units; a 1000 tall text at scale 0.5 moves 635 units up.
-		Vector3 creditsDestinationPosition = creditsStartPosition + (270 + creditsText.rectTransform.rect.height) * rootCanvasRectTransform.localScale.x * transform.up;
+		Vector3 creditsDestinationPosition = creditsStartPosition + (GameManager.SCREEN_HEIGHT + creditsText.rectTransform.rect.height) * rootCanvasRectTransform.localScale.x * transform.up;
 
 		yield return StartCoroutine(LerpCoroutine((t) =>
 		{
