@@ -245,11 +245,11 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
 
                 //Damage SpriteController
                 var damageObjectTransform = transform.GetChild(0).transform;
-                Vector2 vectorStartScale = (Vector2)damageObjectTransform.localScale;
+                Vector2 vectorStartScale = damageObjectTransform.localScale;
                 Vector2 vectorEndScale = Vector2.zero;
 
-                Vector2 vectorStartPosition = (Vector2)damageObjectTransform.position;
-                Vector2 vectorEndPosition = (Vector2)controller.transform.position;
+                Vector2 vectorStartPosition = damageObjectTransform.position;
+                Vector2 vectorEndPosition = controller.transform.position;
 
                 StartCoroutine(LerpCoroutine(
                                       new System.Action<float>((t) => {
@@ -338,7 +338,7 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
 
         //Damage SpriteController
         var damageObjectTransform = transform.GetChild(0).transform;
-        Vector2 vectorStart = (Vector2)damageObjectTransform.localScale;
+        Vector2 vectorStart = damageObjectTransform.localScale;
         Vector2 vectorEnd = Vector2.zero;
 
         StartCoroutine(LerpCoroutine(

@@ -85,7 +85,7 @@ public class WarriorController : PlayerController
 			{
 				if (currentThrowableWeapon.Quantity > 0 && canThrow)
 				{
-					ThrowRegular((Direction) platformController.direction);
+					ThrowRegular(platformController.direction);
 					currentThrowableWeapon.Quantity--;
 				}
 			}
@@ -143,7 +143,7 @@ public class WarriorController : PlayerController
 		var monsterProjectileController = monsterProjectileObject.GetComponent<WarriorMonsterProjectileController>();
 		monsterProjectileController.Owner = gameObject;
 
-		monsterProjectileController.Throw((Direction) platformController.direction);
+		monsterProjectileController.Throw(platformController.direction);
 	}
 
 	private void OnDestroy()

@@ -98,7 +98,7 @@ public class WizardController : PlayerController
 			{
 				if (canThrow && currentThrowableWeapon.Quantity > 0)
 				{
-					ThrowRegular((Direction) platformController.direction);
+					ThrowRegular(platformController.direction);
 					currentThrowableWeapon.Quantity--;
 				}
 			}
@@ -161,7 +161,7 @@ public class WizardController : PlayerController
 		var elementalBallController = elementalBallObject.GetComponent<WizardElementalBallController>();
 		elementalBallController.Owner = gameObject;
 
-		elementalBallController.Throw((Direction) platformController.direction, element);
+		elementalBallController.Throw(platformController.direction, element);
 	}
 
 	private void OnDestroy()
