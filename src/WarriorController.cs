@@ -135,10 +135,7 @@ public class WarriorController : PlayerController
 		Vector3 relativePosition = new Vector3(monsterProjectileOffset.x * (int) platformController.direction,
 		                                       monsterProjectileOffset.y);
 
-		var monsterProjectileInfo =
-			monsterProjectilePooler.Pull();
-
-		GameObject monsterProjectileObject = monsterProjectileInfo.GameObject;
+		GameObject monsterProjectileObject = monsterProjectilePooler.Pull().GameObject;
 		monsterProjectileObject.transform.position = transform.position + relativePosition;
 		var monsterProjectileController = monsterProjectileObject.GetComponent<WarriorMonsterProjectileController>();
 		monsterProjectileController.Owner = gameObject;

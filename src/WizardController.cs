@@ -153,10 +153,7 @@ public class WizardController : PlayerController
 		Vector3 relativePosition = new Vector3(elementalBallOffset.x * (int) platformController.direction,
 		                                       elementalBallOffset.y);
 
-		var elementalBallInfo =
-			elementalBallPooler.Pull();
-
-		GameObject elementalBallObject = elementalBallInfo.GameObject;
+		GameObject elementalBallObject = elementalBallPooler.Pull().GameObject;
 		elementalBallObject.transform.position = transform.position + relativePosition;
 		var elementalBallController = elementalBallObject.GetComponent<WizardElementalBallController>();
 		elementalBallController.Owner = gameObject;
