@@ -577,7 +577,7 @@ public abstract class PlayerController : CustomMonoBehaviour
         if (lightStoneControllerIndex < LightStoneContainerController.Instance.lightStoneControllerList.Count)
         {
             // Heals up to 100 points per second, shrunk so the stone never exceeds its max.
-            float amount = 100f * Time.deltaTime;
+            float amount = LightStoneController.HEAL_PER_SECOND * Time.deltaTime;
 
             LightStoneController lightStoneController = LightStoneContainerController.Instance.lightStoneControllerList[lightStoneControllerIndex];
 

@@ -48,7 +48,7 @@ public class SwordWaveProjectileController : PlayerProjectileController {
     /// cut off.
     /// </summary>
     private IEnumerator Destroy() {
-        yield return WaitForSecondsCoroutine(2f);
+        yield return WaitForSecondsCoroutine(LIFETIME);
         spriteRenderer.enabled = false;
         effect.Stop();
         damageCollider.enabled = false;
