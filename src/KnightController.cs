@@ -34,7 +34,7 @@ public class KnightController : PlayerController {
             KnightAnimator = new KnightAnimator(animator);
             AnimatorBase = KnightAnimator;
             CharacterAttributes = new PlayerCharacterAttributes(playableCharacter);
-            InitializeLightWavePool();
+            InitializeSwordWavePool();
         }
         else {
             Destroy(transform.parent.gameObject);
@@ -58,7 +58,7 @@ public class KnightController : PlayerController {
         });
     }
 
-    private void InitializeLightWavePool() {
+    private void InitializeSwordWavePool() {
         swordWavePooler = new ObjectPooler(swordWaveProjectilePrefab, 25);
     }
 
@@ -122,10 +122,10 @@ public class KnightController : PlayerController {
         // left becomes (-1, 0.5).
         Vector3 projectileOffset = new Vector3(
             swordWaveProjectileOffset.x * (int)platformController.direction, swordWaveProjectileOffset.y);
-        GameObject lightWaveGameObject = swordWavePooler.Pull().GameObject;
-        lightWaveGameObject.transform.position = transform.position + projectileOffset;
+        GameObject swordWaveGameObject = swordWavePooler.Pull().GameObject;
+        swordWaveGameObject.transform.position = transform.position + projectileOffset;
         SwordWaveProjectileController swordWaveController =
-            lightWaveGameObject.GetComponent<SwordWaveProjectileController>();
+            swordWaveGameObject.GetComponent<SwordWaveProjectileController>();
         swordWaveController.Owner = gameObject;
         swordWaveController.Throw(platformController.direction);
     }

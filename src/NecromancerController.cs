@@ -29,7 +29,7 @@ public class NecromancerController : PlayerController {
             NecromancerAnimator = new NecromancerAnimator(animator);
             AnimatorBase = NecromancerAnimator;
             CharacterAttributes = new PlayerCharacterAttributes(playableCharacter);
-            InitializeElementalBallPool();
+            InitializeBurningSkullPool();
         }
         else {
             Destroy(transform.parent.gameObject);
@@ -54,7 +54,7 @@ public class NecromancerController : PlayerController {
         });
     }
 
-    private void InitializeElementalBallPool() {
+    private void InitializeBurningSkullPool() {
         burningSkullPooler = new ObjectPooler(burningSkullPrefab, 25);
     }
 
@@ -111,10 +111,10 @@ public class NecromancerController : PlayerController {
         GameObject burningSkull = burningSkullPooler.Pull().GameObject;
         burningSkull.transform.position = transform.position + projectileOffset;
         // Only Owner and direction are set here; the offset is mirrored by facing direction.
-        NecromancerBurningSkullController lightWaveController =
+        NecromancerBurningSkullController burningSkullController =
             burningSkull.GetComponent<NecromancerBurningSkullController>();
-        lightWaveController.Owner = gameObject;
-        lightWaveController.Throw(platformController.direction);
+        burningSkullController.Owner = gameObject;
+        burningSkullController.Throw(platformController.direction);
     }
 
     private void OnDestroy() {

@@ -148,7 +148,7 @@ public class WizardController : PlayerController
 		iceBallEffect.Stop();
 	}
 
-	private void ThrowRandomElementalProjectile(Element element)
+	private void ThrowElementalProjectile(Element element)
 	{
 		Vector3 relativePosition = new Vector3(elementalBallOffset.x * (int) platformController.direction,
 		                                       elementalBallOffset.y);
@@ -173,7 +173,7 @@ public class WizardController : PlayerController
 		{
 			// Animation event; the element cast from the animator decides between fire and ice
 			// balls.
-			ThrowRandomElementalProjectile((Element) WizardAnimator.Element);
+			ThrowElementalProjectile((Element) WizardAnimator.Element);
 		}
 	}
 
