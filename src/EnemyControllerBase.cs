@@ -349,14 +349,14 @@ public abstract class EnemyControllerBase : CustomMonoBehaviour
                                   // Rewards are given only after the 0.3 second shrink and only if
                                   // a player still exists.
                                   if (GameManager.Instance.PlayerInfo.PlayerController && !isMuted) {
-                                      var playerInfo = GameManager.Instance.PlayerInfo.PlayerController;
+                                      var playerController = GameManager.Instance.PlayerInfo.PlayerController;
                                       
                                       GamePlayObserver.Instance.WriteDeadEnemyInfo(
-                                          playableCharacter: playerInfo.playableCharacter, 
-                                          isSpecialPowerActive: playerInfo.AnimatorBase.IsSpecialPowerActive,
+                                          playableCharacter: playerController.playableCharacter, 
+                                          isSpecialPowerActive: playerController.AnimatorBase.IsSpecialPowerActive,
                                           enemyProperties: this.enemyProperties);
 
-                                      var playerExpInfo = playerInfo.PlayerExpInfo;
+                                      var playerExpInfo = playerController.PlayerExpInfo;
                                       // Experience equals the enemy's soul value.
                                       playerExpInfo.AddExp(enemyProperties.Soul);
 

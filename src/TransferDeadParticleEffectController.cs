@@ -65,11 +65,11 @@ public class TransferDeadParticleEffectController : CustomMonoBehaviour {
             var particlesCount = ParticleSystem.GetParticles(particles);
 
             for (var i = 0; i < particlesCount; i++) {
-                var sqrDistanceToPlayer = Vector2.Distance(particles[i].position, destinationPointPositionWithOffset);
+                var distanceToDestination = Vector2.Distance(particles[i].position, destinationPointPositionWithOffset);
 
                 // Particles within 0.1 units of the target are killed instead of moved, so they
                 // vanish on arrival.
-                if (sqrDistanceToPlayer >= .1f) {
+                if (distanceToDestination >= .1f) {
                     // Moves at 20 units per second, independent of frame rate.
                     particles[i].position = Vector2.MoveTowards(particles[i].position, destinationPointPositionWithOffset, 20f * Time.deltaTime);
                 }

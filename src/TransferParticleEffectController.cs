@@ -53,9 +53,9 @@ public class TransferParticleEffectController : CustomMonoBehaviour {
 
                 var particlesCount = ParticleSystem.GetParticles(particles);
                 for (var i = 0; i < particlesCount; i++) {
-                    var sqrDistanceToPlayer = Vector2.Distance(particles[i].position, destinationPointPositionWithOffset);
+                    var distanceToDestination = Vector2.Distance(particles[i].position, destinationPointPositionWithOffset);
 
-                    if (sqrDistanceToPlayer >= .1f) {
+                    if (distanceToDestination >= .1f) {
                         particles[i].position = Vector2.MoveTowards(particles[i].position, destinationPointPositionWithOffset, 20f * Time.deltaTime);
                     }
                     else {
