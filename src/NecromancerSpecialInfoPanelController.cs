@@ -23,13 +23,13 @@ public class NecromancerSpecialInfoPanelController : CustomMonoBehaviour
         burningSkullObj.transform.position = offset.position;
         var burningSkullController = burningSkullObj.GetComponent<NecromancerBurningSkullController>();
         var burningSkullSpriteRenderer = burningSkullObj.GetComponent<SpriteRenderer>();
-        var burningSkullEffectSpriteRenderer = burningSkullController.GetComponentInChildren<ParticleSystemRenderer>();
+        var burningSkullEffectRenderer = burningSkullController.GetComponentInChildren<ParticleSystemRenderer>();
         // The sprite is drawn on the UI layer at order 2, and the child particles at 3 so they
         // show on top.
         burningSkullSpriteRenderer.sortingLayerName = "UI";
         burningSkullSpriteRenderer.sortingOrder = 2;
-        burningSkullEffectSpriteRenderer.sortingLayerName = burningSkullSpriteRenderer.sortingLayerName;
-        burningSkullEffectSpriteRenderer.sortingOrder = burningSkullSpriteRenderer.sortingOrder + 1;
+        burningSkullEffectRenderer.sortingLayerName = burningSkullSpriteRenderer.sortingLayerName;
+        burningSkullEffectRenderer.sortingOrder = burningSkullSpriteRenderer.sortingOrder + 1;
         burningSkullController.Owner = gameObject;
         burningSkullController.Throw(Direction.Right);
     }

@@ -23,12 +23,12 @@ public class RangerSpecialInfoPanelController : CustomMonoBehaviour
         shurikenObj.transform.position = offset.position;
         var shurikenController = shurikenObj.GetComponent<NinjaShurikenController>();
         var shurikenSpriteRenderer = shurikenObj.GetComponent<SpriteRenderer>();
-        var shurikenEffectSpriteRenderer = shurikenController.GetComponentInChildren<ParticleSystemRenderer>();
+        var shurikenEffectRenderer = shurikenController.GetComponentInChildren<ParticleSystemRenderer>();
         // Sprite at UI order 2 and trail particles at 3, so both show above the panel.
         shurikenSpriteRenderer.sortingLayerName = "UI";
         shurikenSpriteRenderer.sortingOrder = 2;
-        shurikenEffectSpriteRenderer.sortingLayerName = shurikenSpriteRenderer.sortingLayerName;
-        shurikenEffectSpriteRenderer.sortingOrder = shurikenSpriteRenderer.sortingOrder + 1;
+        shurikenEffectRenderer.sortingLayerName = shurikenSpriteRenderer.sortingLayerName;
+        shurikenEffectRenderer.sortingOrder = shurikenSpriteRenderer.sortingOrder + 1;
         shurikenController.Owner = gameObject;
         shurikenController.Throw(Direction.Right);
     }

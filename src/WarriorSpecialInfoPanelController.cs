@@ -24,13 +24,13 @@ public class WarriorSpecialInfoPanelController : CustomMonoBehaviour
         monsterProjectileObj.transform.position = offset.position;
         var monsterProjectileController = monsterProjectileObj.GetComponent<WarriorMonsterProjectileController>();
         var monsterProjectileSpriteRenderer = monsterProjectileObj.GetComponent<SpriteRenderer>();
-        var monsterProjectileEffectSpriteRenderer = monsterProjectileController.GetComponentInChildren<ParticleSystemRenderer>();
+        var monsterProjectileEffectRenderer = monsterProjectileController.GetComponentInChildren<ParticleSystemRenderer>();
         // UI layer order 2 for the sprite and 3 for its particles keeps the effect over the
         // projectile.
         monsterProjectileSpriteRenderer.sortingLayerName = "UI";
         monsterProjectileSpriteRenderer.sortingOrder = 2;
-        monsterProjectileEffectSpriteRenderer.sortingLayerName = monsterProjectileSpriteRenderer.sortingLayerName;
-        monsterProjectileEffectSpriteRenderer.sortingOrder = monsterProjectileSpriteRenderer.sortingOrder + 1;
+        monsterProjectileEffectRenderer.sortingLayerName = monsterProjectileSpriteRenderer.sortingLayerName;
+        monsterProjectileEffectRenderer.sortingOrder = monsterProjectileSpriteRenderer.sortingOrder + 1;
         monsterProjectileController.Owner = gameObject;
         monsterProjectileController.Throw(Direction.Right);
     }

@@ -30,12 +30,12 @@ public class WizardSpecialInfoPanelController : CustomMonoBehaviour
         // Fire uses the primary point; every other element uses the secondary one.
         elementalBallObj.transform.position = (element == Element.Fire ? offsetPrimary : offsetSecondary).position;
         var elementalBallController = elementalBallObj.GetComponent<WizardElementalBallController>();
-        var elementalBallEffectSpriteRenderers = elementalBallController.GetComponentsInChildren<ParticleSystemRenderer>();
+        var elementalBallEffectRenderers = elementalBallController.GetComponentsInChildren<ParticleSystemRenderer>();
         // Assumes at least two particle renderers on the ball, both set to UI layer order 3.
-        elementalBallEffectSpriteRenderers[0].sortingLayerName = "UI";
-        elementalBallEffectSpriteRenderers[0].sortingOrder = 3;
-        elementalBallEffectSpriteRenderers[1].sortingLayerName = elementalBallEffectSpriteRenderers[0].sortingLayerName;
-        elementalBallEffectSpriteRenderers[1].sortingOrder = elementalBallEffectSpriteRenderers[0].sortingOrder;
+        elementalBallEffectRenderers[0].sortingLayerName = "UI";
+        elementalBallEffectRenderers[0].sortingOrder = 3;
+        elementalBallEffectRenderers[1].sortingLayerName = elementalBallEffectRenderers[0].sortingLayerName;
+        elementalBallEffectRenderers[1].sortingOrder = elementalBallEffectRenderers[0].sortingOrder;
         elementalBallController.Owner = gameObject;
         elementalBallController.Throw(Direction.Right, element);
     }
