@@ -15,7 +15,7 @@ public class GamePlayObserver : CustomMonoBehaviour
     /// <summary>
     /// One entry per playable hero, filled in Start; lookups by hero return null until then.
     /// </summary>
-    private List<PlayerStats> playerStaticsList = new List<PlayerStats>();
+    private List<PlayerStats> playerStatsList = new List<PlayerStats>();
     private CurrentLevelRankInfo currentLevelRankInfo = new CurrentLevelRankInfo();
 
     #region Properties
@@ -70,11 +70,11 @@ public class GamePlayObserver : CustomMonoBehaviour
     {
         // Per-hero lookups below assume exactly one entry per hero, so each hero must be added
         // once.
-        playerStaticsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Knight });
-        playerStaticsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Necromancer });
-        playerStaticsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Wizard });
-        playerStaticsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Ranger });
-        playerStaticsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Warrior });
+        playerStatsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Knight });
+        playerStatsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Necromancer });
+        playerStatsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Wizard });
+        playerStatsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Ranger });
+        playerStatsList.Add(new PlayerStats { PlayableCharacter = PlayableCharacter.Warrior });
     }
 
     #endregion
@@ -115,7 +115,7 @@ public class GamePlayObserver : CustomMonoBehaviour
     /// </summary>
     public void WriteCollectibleWeaponInfo(PlayerController playerController, CollectibleWeaponInfo collectibleWeapon)
     {
-        var playerStats = playerStaticsList.Find(playerStat => playerStat.PlayableCharacter == playerController.playableCharacter);
+        var playerStats = playerStatsList.Find(playerStat => playerStat.PlayableCharacter == playerController.playableCharacter);
         if (playerStats.WeaponList != null)
         {
             var weaponInfo = playerStats.WeaponList.Find(weapon => weapon.weaponType == collectibleWeapon.throwableWeapon);
@@ -127,7 +127,7 @@ public class GamePlayObserver : CustomMonoBehaviour
             {
                 if (weaponInfo.WeaponELementTypeList != null)
                 {
-                    var elementType = weaponInfo.WeaponELementTypeList.Find(weaponType => weaponType.element == collectibleWeapon.element);
+                    var elementType = weaponInfo.WeaponELementTypeList.Find(weaponElementType => weaponElementType.element == collectibleWeapon.element);
                     if (elementType != null)
                         elementType.NumberOfCollected++;
                     else
@@ -158,7 +158,7 @@ public class GamePlayObserver : CustomMonoBehaviour
     {
         CollectCurrentLevelEnemyInfo(isSpecialPowerActive, enemyProperties);
 
-        PlayerStats playerStats = playerStaticsList.Find(playerStat => playerStat.PlayableCharacter == playableCharacter);
+        PlayerStats playerStats = playerStatsList.Find(playerStat => playerStat.PlayableCharacter == playableCharacter);
         // Per-hero souls stay fractional; the level tally and overall total round them.
         playerStats.CollectedSouls += enemyProperties.Soul;
         if (playerStats.VictimList != null)
@@ -233,7 +233,7 @@ public class GamePlayObserver : CustomMonoBehaviour
     /// </summary>
     PlayerStats GetPlayerStats(PlayerController playerController)
     {
-        return playerStaticsList.Where(x => x.PlayableCharacter == playerController.playableCharacter).FirstOrDefault();
+        return playerStatsList.Where(x => x.PlayableCharacter == playerController.playableCharacter).FirstOrDefault();
     }
 
     public void IncreaseDeathCount(PlayerController playerController)

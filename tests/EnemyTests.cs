@@ -309,7 +309,7 @@ public class EnemyTests
         foreach (var increase in new Action<PlayerController>[] { observer.IncreaseDeathCount, observer.IncreaseKilledByMagicCount, observer.IncreasePeacePotCount, observer.IncreaseResurrectedCount, observer.IncreaseSpecialPowerUsageCount, observer.IncreaseEnemyKillCount, observer.IncreaseSavedLightStoneCount })
             increase(hero);
 
-        var all = (List<PlayerStats>)typeof(GamePlayObserver).GetField("playerStaticsList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(observer);
+        var all = (List<PlayerStats>)typeof(GamePlayObserver).GetField("playerStatsList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(observer);
         var knight = all.Single(s => s.PlayableCharacter == PlayableCharacter.Knight);
         Assert.Equal(25.8f, knight.CollectedSouls, 4);
         Assert.Equal(new[] { ("Ghoul", 2), ("Bat", 1) }, knight.VictimList.Select(v => (v.victimName, v.numberOfDeaths.Value)));
