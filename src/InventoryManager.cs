@@ -157,12 +157,12 @@ public class InventoryManager : CustomMonoBehaviour
                 case InventoryItemType.Generic:
                     {
                         GenericInventoryItem itemOfGeneric = (GenericInventoryItem)item;
-                        GenericInventoryItem existingWeaponItem = (GenericInventoryItem)slot.InventoryItem;
+                        GenericInventoryItem existingGenericItem = (GenericInventoryItem)slot.InventoryItem;
 
-                        if (itemOfGeneric.itemType != existingWeaponItem.itemType)
+                        if (itemOfGeneric.itemType != existingGenericItem.itemType)
                             continue;
 
-                        if (existingWeaponItem.IsFull)
+                        if (existingGenericItem.IsFull)
                             return slot;
                         break;
                     }
