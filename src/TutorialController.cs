@@ -246,16 +246,16 @@ public class TutorialController : CustomMonoBehaviour {
                         StartCoroutine(WaitForClick(null,
                         () => {
                             throwButton.gameObject.SetActive(true);
-                            GaugeInventorySlotItemController item = slotItemControllers.Find(x => x.InventorySlot.InventoryItem != null && x.InventorySlot.InventoryItem.mainItemType == InventoryItemType.Weapon);
+                            GaugeInventorySlotItemController weaponSlot = slotItemControllers.Find(x => x.InventorySlot.InventoryItem != null && x.InventorySlot.InventoryItem.mainItemType == InventoryItemType.Weapon);
                             // Finds a second weapon slot that differs from the first, for the
                             // cloned hand. It is used without a null check, so the tutorial
                             // expects two weapon items whenever one exists.
-                            GaugeInventorySlotItemController rightHit = slotItemControllers.Find(x => x.InventorySlot.InventoryItem != null && x.InventorySlot.InventoryItem.mainItemType == InventoryItemType.Weapon && item != x);
-                            if(item != null) {
+                            GaugeInventorySlotItemController secondWeaponSlot = slotItemControllers.Find(x => x.InventorySlot.InventoryItem != null && x.InventorySlot.InventoryItem.mainItemType == InventoryItemType.Weapon && weaponSlot != x);
+                            if(weaponSlot != null) {
                                 clickHand.SetActive(true);
-                                clickHand.transform.position = item.GetComponent<RectTransform>().position;
+                                clickHand.transform.position = weaponSlot.GetComponent<RectTransform>().position;
                                 clickHandClone.SetActive(true);
-                                clickHandClone.transform.position = rightHit.GetComponent<RectTransform>().position;
+                                clickHandClone.transform.position = secondWeaponSlot.GetComponent<RectTransform>().position;
                                 OnSelectWeaponSlot();
                                 weaponSlotTouchRegionDisabler.SetActive(false);
                                 tutorialState = nextTutorialStateWithSlotItem;
@@ -556,11 +556,11 @@ public class TutorialController : CustomMonoBehaviour {
         if(tutorialState == TutorialState.KillEnemyCollectSoul) {
             float arrowDistance = 1.5f;
             float heightForArrow = soul.transform.position.y;
-            Vector2 tmpPos = new Vector2(soul.transform.position.x, heightForArrow + arrowDistance);
+            Vector2 arrowPosition = new Vector2(soul.transform.position.x, heightForArrow + arrowDistance);
             GameObject arrowInWorld = Instantiate(arrow);
             arrowInWorld.GetComponent<SpriteRenderer>().color = Color.red;
             arrowList.Add(arrowInWorld);
-            arrowInWorld.transform.position = tmpPos;
+            arrowInWorld.transform.position = arrowPosition;
             // Parenting to the soul's parent keeps the arrow in place relative to the soul's
             // container.
             arrowInWorld.transform.parent = soul.transform.parent;
@@ -593,10 +593,10 @@ public class TutorialController : CustomMonoBehaviour {
         // 2-unit-tall sprite at y = 1 gives an arrow at y = 4.
         float arrowDistance = targetObj.GetComponentInChildren<SpriteRenderer>().bounds.size.y;
         float heightForArrow = targetObj.transform.position.y;
-        Vector2 tmpPos = new Vector2(targetObj.transform.position.x, heightForArrow + (arrowDistance * 1.5f));
+        Vector2 arrowPosition = new Vector2(targetObj.transform.position.x, heightForArrow + (arrowDistance * 1.5f));
         GameObject arrowInWorld = Instantiate(arrow);
         arrowList.Add(arrowInWorld);
-        arrowInWorld.transform.position = tmpPos;
+        arrowInWorld.transform.position = arrowPosition;
         arrowInWorld.transform.parent = targetObj.transform;
     }
 
@@ -684,18 +684,18 @@ public class TutorialController : CustomMonoBehaviour {
         }
     }
 
-    private void SetAllButtonsActive(bool index) {
-        attackButton.gameObject.SetActive(index);
-        throwButton.gameObject.SetActive(index);
-        specialPowerButton.gameObject.SetActive(index);
-        healLightStoneButton.gameObject.SetActive(index);
+    private void SetAllButtonsActive(bool active) {
+        attackButton.gameObject.SetActive(active);
+        throwButton.gameObject.SetActive(active);
+        specialPowerButton.gameObject.SetActive(active);
+        healLightStoneButton.gameObject.SetActive(active);
     }
 
     /// <summary>
     /// Which disablers are added depends on the state at the time the message shows. The list only
     /// grows until Clear or game over, so later calls toggle every disabler added so far.
     /// </summary>
-    private void ButtonDisabler(bool index) {
+    private void ButtonDisabler(bool active) {
         switch(tutorialState) {
             case TutorialState.Jump:
                 disablerButtons.Add(weaponSlotTouchRegionDisabler);
@@ -727,7 +727,7 @@ public class TutorialController : CustomMonoBehaviour {
         }
         if(disablerButtons.Count > 0) {
             for(int i = 0; i < disablerButtons.Count; i++) {
-                disablerButtons[i].SetActive(index);
+                disablerButtons[i].SetActive(active);
             }
         }
     }
@@ -765,12 +765,12 @@ public class TutorialController : CustomMonoBehaviour {
     }
 
     IEnumerator KillEnemyCoroutine(TutorialState nextTutorialState) {
-        var pcp = GameManager.Instance.PlayerInfo.PlayerController.CharacterProperties;
-        var spp = GameManager.Instance.PlayerInfo.PlayerController.specialPowerProperties;
+        var characterProperties = GameManager.Instance.PlayerInfo.PlayerController.CharacterProperties;
+        var specialPowerProperties = GameManager.Instance.PlayerInfo.PlayerController.specialPowerProperties;
 
         // Waits until the player holds enough souls to pay for the special power. It also stops
         // waiting if the player controller is gone, which can happen after game over.
-        while(pcp.Soul < spp.cost && GameManager.Instance.PlayerInfo != null && GameManager.Instance.PlayerInfo.PlayerController) {
+        while(characterProperties.Soul < specialPowerProperties.cost && GameManager.Instance.PlayerInfo != null && GameManager.Instance.PlayerInfo.PlayerController) {
             yield return null;
         }
         DestroyArrows();
