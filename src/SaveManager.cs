@@ -59,9 +59,7 @@ public static class SaveManager
     {
         get
         {
-            string SavePath = GetSavePath();
-
-            return ES2.Exists(SavePath);
+            return ES2.Exists(GetSavePath());
         }
     }
 
@@ -630,7 +628,7 @@ public static class SaveManager
     /// Returns NoData when there is no backup, and Failed, after trying to delete the backup, when
     /// copying throws.
     /// </summary>
-    private static FileOperationResult RestoreBackedUpSaveData(string savePath, string backupPath, string whoIsCalled)
+    private static FileOperationResult RestoreBackedUpSaveData(string savePath, string backupPath, string saveDataKind)
     {
         try
         {
@@ -647,7 +645,7 @@ public static class SaveManager
         }
         catch (Exception ex)
         {
-            Logger.LogError("RestoreBackedUpSaveData", string.Format("Unable to restore backed up {0} save data! --> {1}", whoIsCalled, ex.ToString()));
+            Logger.LogError("RestoreBackedUpSaveData", string.Format("Unable to restore backed up {0} save data! --> {1}", saveDataKind, ex.ToString()));
 
             //	If backed-up data is also corrupted, delete it.
             try
@@ -657,7 +655,7 @@ public static class SaveManager
             catch (Exception)
             {
                 // Logs the original restore exception, not the deletion error.
-                Logger.LogError("RestoreBackedUpSaveData", string.Format("Unable to delete corrupted backed up {0} save data! --> {1}", whoIsCalled, ex.ToString()));
+                Logger.LogError("RestoreBackedUpSaveData", string.Format("Unable to delete corrupted backed up {0} save data! --> {1}", saveDataKind, ex.ToString()));
             }
         }
 
@@ -667,7 +665,7 @@ public static class SaveManager
     /// <summary>
     /// With no main file yet, the old backup is still deleted and nothing replaces it.
     /// </summary>
-    private static bool BackupSaveData(string savePath, string backupPath, string whoIsCalled)
+    private static bool BackupSaveData(string savePath, string backupPath, string saveDataKind)
     {
         try
         {
@@ -681,7 +679,7 @@ public static class SaveManager
         }
         catch (Exception ex)
         {
-            Logger.LogError("BackupSaveData", string.Format("Unable to backup {0} save data! --> {1}", whoIsCalled, ex.ToString()));
+            Logger.LogError("BackupSaveData", string.Format("Unable to backup {0} save data! --> {1}", saveDataKind, ex.ToString()));
         }
 
         return false;
