@@ -719,8 +719,8 @@ public class GameManager : CustomMonoBehaviour
         // Go back to the initial position
         var cw = 32;
 
-        var map_width = 480f;
-        var map_height = 270f;
+        float map_width = SCREEN_WIDTH;
+        float map_height = SCREEN_HEIGHT;
 
         // For example, 480 / 32 = 15 and 270 / 32 = 8.4375, so the camera snaps to (15, 8.4375)
         // before the fade.
