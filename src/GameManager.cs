@@ -11,7 +11,6 @@ using UnityEngine.UI;
 
 
 using Com.LuisPedroFonseca.ProCamera2D;
-using UnityEngine.SceneManagement;
 using System;
 
 [System.Serializable]
