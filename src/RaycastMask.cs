@@ -22,17 +22,17 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
         // The sprite is read on every query, so changing the image sprite is picked up.
         sprite = image.sprite;
 
-        var localPositionRect = (RectTransform) transform;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out var pos);
+        var rectTransform = (RectTransform) transform;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, sp, eventCamera, out var pos);
 
         //Convert to position relative to bottom left
-        var p = new Vector2(pos.x + localPositionRect.pivot.x * localPositionRect.rect.width, pos.y + localPositionRect.pivot.y * localPositionRect.rect.height);
+        var p = new Vector2(pos.x + rectTransform.pivot.x * rectTransform.rect.width, pos.y + rectTransform.pivot.y * rectTransform.rect.height);
 
         var spriteRect = sprite.textureRect;
-        var rectangle = localPositionRect.rect;
+        var rectangle = rectTransform.rect;
 
-        var centerX = 0;
-        var centerY = 0;
+        var pixelX = 0;
+        var pixelY = 0;
 
         switch (image.type)
         {
@@ -44,41 +44,41 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter
                 // 55 maps to x + 10 + 45/80*20, which is x + 21.
                 if (p.x < border.x)
                 {
-                    centerX = Mathf.FloorToInt(spriteRect.x + p.x);
+                    pixelX = Mathf.FloorToInt(spriteRect.x + p.x);
                 }
                 else if (p.x > rectangle.width - border.z)
                 {
-                    centerX = Mathf.FloorToInt(spriteRect.x + spriteRect.width - (rectangle.width - p.x));
+                    pixelX = Mathf.FloorToInt(spriteRect.x + spriteRect.width - (rectangle.width - p.x));
                 }
                 else
                 {
-                    centerX = Mathf.FloorToInt(spriteRect.x + border.x + (p.x - border.x) / (rectangle.width - border.x - border.z) * (spriteRect.width - border.x - border.z));
+                    pixelX = Mathf.FloorToInt(spriteRect.x + border.x + (p.x - border.x) / (rectangle.width - border.x - border.z) * (spriteRect.width - border.x - border.z));
                 }
 
                 if (p.y < border.y)
                 {
-                    centerY = Mathf.FloorToInt(spriteRect.y + p.y);
+                    pixelY = Mathf.FloorToInt(spriteRect.y + p.y);
                 }
                 else if (p.y > rectangle.height - border.w)
                 {
-                    centerY = Mathf.FloorToInt(spriteRect.y + spriteRect.height - (rectangle.height - p.y));
+                    pixelY = Mathf.FloorToInt(spriteRect.y + spriteRect.height - (rectangle.height - p.y));
                 }
                 else
                 {
-                    centerY = Mathf.FloorToInt(spriteRect.y + border.y + (p.y - border.y) / (rectangle.height - border.y - border.w) * (spriteRect.height - border.y - border.w));
+                    pixelY = Mathf.FloorToInt(spriteRect.y + border.y + (p.y - border.y) / (rectangle.height - border.y - border.w) * (spriteRect.height - border.y - border.w));
                 }
 
                 break;
             default:
                 // Other types scale the rect linearly over the whole sprite rect.
-                centerX = Mathf.FloorToInt(spriteRect.x + spriteRect.width * p.x / rectangle.width);
-                centerY = Mathf.FloorToInt(spriteRect.y + spriteRect.height * p.y / rectangle.height);
+                pixelX = Mathf.FloorToInt(spriteRect.x + spriteRect.width * p.x / rectangle.width);
+                pixelY = Mathf.FloorToInt(spriteRect.y + spriteRect.height * p.y / rectangle.height);
                 break;
         }
 
         try
         {
-            var alpha = sprite.texture.GetPixel(centerX, centerY).a;
+            var alpha = sprite.texture.GetPixel(pixelX, pixelY).a;
             var isValid = alpha > 0;
 
             return isValid;
