@@ -19,8 +19,8 @@ public class PoolTest : MonoBehaviour
         // GetKey is true every frame the key is held, so holding Space pulls one object per frame.
         if (Input.GetKey(KeyCode.Space))
         {
-            GameObjectInfo spawnedTempoObject = objectPooler.Pull();
-            spawnedTempoObject.GameObject.transform.position = transform.position;
+            GameObjectInfo spawnedObject = objectPooler.Pull();
+            spawnedObject.GameObject.transform.position = transform.position;
         }
     }
 }
